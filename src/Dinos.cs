@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Loaded only from a Resources asset named "Dinos".
+/// </summary>
+public class Dinos : ResourceList<Dino, Dinos> {
+}

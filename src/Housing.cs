@@ -1,0 +1,59 @@
+using System.Collections;
+using UnityEngine;
+
+public class Housing : MonoBehaviour
+{
+	public GameObject[] AgeHousing;
+
+	public GameObject CurrentHousing
+	{
+		get
+		{
+			return GetHousing(SingletonMonoBehaviour<Game>.Instance.Incremental.LastUnlockedAge());
+		}
+	}
+
+	public Transform CurrentDinoReference => CurrentHousing.transform.FindRecursive("MP_Dino");
+
+	public Camera CurrentDinoStartCamera => CurrentDinoReference.GetComponentInChildren<Camera>(includeInactive: true);
+
+	/// <summary>
+	/// Polls once per frame until the game reports ready.
+	/// </summary>
+	private IEnumerator Start()
+	{
+		while (true)
+		{
+			if (SingletonMonoBehaviour<Game>.Instance.Ready)
+			{
+				ShowCurrentHousing();
+				break;
+			}
+			yield return null;
+		}
+	}
+
+	public void ShowCurrentHousing()
+	{
+		bool flag = false;
+		for (int i = 0; i < AgeHousing.Length; i++)
+		{
+			// Only the first housing whose next age is locked stays active. With ages 0 and 1
+			// unlocked and age 2 locked, only index 1 shows.
+			bool flag2 = i + 1 >= ResourceList<Age, Ages>.List.Length || !SingletonMonoBehaviour<Game>.Instance.Incremental.AgeUnlocked(ResourceList<Age, Ages>.List[i + 1]);
+			AgeHousing[i].SetActive(!flag && flag2);
+			flag = flag2;
+		}
+	}
+
+	public GameObject GetHousing(Age age)
+	{
+		// Returns null when the age is absent or has no housing entry.
+		int num = System.Array.IndexOf(ResourceList<Age, Ages>.List, age);
+		if (num >= 0 && num < AgeHousing.Length)
+		{
+			return AgeHousing[num];
+		}
+		return null;
+	}
+}
