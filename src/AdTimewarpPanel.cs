@@ -1,4 +1,4 @@
-using Gui;
+
 using System;
 using UnityEngine;
 using UnityEngine.UI;

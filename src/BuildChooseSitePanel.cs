@@ -1,4 +1,4 @@
-using Gui;
+
 using UnityEngine.UI;
 
 public class BuildChooseSitePanel : Panel

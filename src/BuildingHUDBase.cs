@@ -1,4 +1,4 @@
-using Gui;
+
 using UnityEngine;
 
 public class BuildingHUDBase : GuiView

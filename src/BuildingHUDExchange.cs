@@ -1,4 +1,4 @@
-using Gui;
+
 using UnityEngine;
 using UnityEngine.UI;
 

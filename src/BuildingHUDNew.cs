@@ -1,4 +1,4 @@
-using Gui;
+
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

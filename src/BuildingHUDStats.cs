@@ -1,5 +1,5 @@
-using Gui;
-using Mission;
+
+
 using UnityEngine.Playables;
 using UnityEngine;
 using UnityEngine.UI;

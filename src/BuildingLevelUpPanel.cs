@@ -1,4 +1,4 @@
-using Gui;
+
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-using Mission;
+
 using System.Collections;
 using UnityEngine;
 

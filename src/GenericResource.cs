@@ -28,7 +28,7 @@ public class GenericResource : ResourceType {
     /// Only Building and Tech requirements are checked. Any other type counts as met.
     /// </summary>
     public bool IsAvailable(IncrementalState state) {
-        if(RequireType == IncrementalUpgradeType.None) {
+        if(RequireType == IncrementalUpgradeType.Invalid) {
             return true;
         }
 

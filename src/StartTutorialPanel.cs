@@ -94,13 +94,13 @@ public class StartTutorialPanel : Panel
         }
 
         BuyFarm.gameObject.SetActive(true);
-        while (SingletonMonoBehaviour<Game>.Instance.Incremental.GetBuildingOfType(Buildings.GetType("Workplace1")) == null) 
+        while (SingletonMonoBehaviour<Game>.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName("Workplace1")) == null) 
         {
             yield return null;
         }
 
         BuyFarm.gameObject.SetActive(false);
-        Building building = SingletonMonoBehaviour<Game>.Instance.Incremental.GetBuildingOfType(Buildings.GetType("Workplace1"));
+        Building building = SingletonMonoBehaviour<Game>.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName("Workplace1"));
         BuildingHUDStats buildingHUD = Gui.Views.BuildingStats.GetBuildingHud(building);
         SingletonMonoBehaviour<Game>.Instance.WorldCamera.LookAt(buildingHUD.BuildingBehaviour.transform.position + GameVars.BuildingCenterOffset);
         

@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine.UI;
 using UnityEngine.Playables;
 using System.Collections;
-using Gui.Views;
+
 
 /// <summary>
 /// Card for one tech in the tech tree; Setup must run before the card shows price or state, since
@@ -47,7 +47,7 @@ public class TechListItem : MonoBehaviour
 
             // The multiplier text comes from a frozen copy, so later changes to the live
             // incremental state do not alter the shown value.
-            IncrementalAmount derivedMultiplier = tech.Multiplier.CopyAndFreeze(Game.Instance.Incremental);
+            IncrementalMultiplierFrozen derivedMultiplier = tech.Multiplier.CopyAndFreeze(Game.Instance.Incremental);
             MultiplierText.text = derivedMultiplier.DisplayDescription;
 
             OnlyDescriptionText.text = string.Empty;
@@ -110,7 +110,7 @@ public class TechListItem : MonoBehaviour
             BuildingHUDStats buildingUI = null;
             // Only building multipliers above 1 get a HUD to freeze and a camera move; other techs
             // leave buildingUI null.
-            if (Tech.Multiplier.TargetType == Category.Type.Building && Tech.Multiplier.Base > 1)
+            if (Tech.Multiplier.TargetType == IncrementalMultiplierTarget.Workplace && Tech.Multiplier.Base > 1)
             {
                 var targetType = BuildingTypes.ByName(Tech.Multiplier.TargetName);
                 if (targetType == null)
@@ -145,13 +145,13 @@ public class TechListItem : MonoBehaviour
 
             if (Tech.Name == "Bartering")
             {
-                BuildingStats.Generate();
-                BarteringTutorial.Push();
+                Gui.Views.BuildingStats.Generate();
+                Gui.Views.BarteringTutorial.Push();
             }
             else if (Tech.Name == "Money")
             {
-                MoneyTutorial.Push();
-                BuildingStats.Generate();
+                Gui.Views.MoneyTutorial.Push();
+                Gui.Views.BuildingStats.Generate();
             }
             else if (Tech.Name == "Rockets")
             {
@@ -167,7 +167,7 @@ public class TechListItem : MonoBehaviour
             if (currentAge != originalAge)
             {
                 // Loop to wait for tutorials animation to end
-                while (BarteringTutorial.Visible || MoneyTutorial.Visible)
+                while (Gui.Views.BarteringTutorial.Visible || Gui.Views.MoneyTutorial.Visible)
                 {
                     yield return null;
                 }
@@ -188,7 +188,7 @@ public class TechListItem : MonoBehaviour
                 DinoAnalytics.RegisterNewAgeEvent(currentAge);
                 Achievements.AchievementManager.Instance.NotifyAgeUnlocked(currentAge);
             }
-            else if (Tech.Multiplier.TargetType == Category.Type.Building && Tech.Multiplier.Base > 1 && buildingUI != null)
+            else if (Tech.Multiplier.TargetType == IncrementalMultiplierTarget.Workplace && Tech.Multiplier.Base > 1 && buildingUI != null)
             {
                 // Move the camera
                 Vector3 position = buildingUI.BuildingBehaviour.transform.position;

@@ -180,7 +180,7 @@ namespace Pomelo.Serialization
         private int FieldPosition(string name)
         {
             // The name must hash to the same value it had when written.
-            int hash = name.GetHashCode();
+            int hash = KeyHash.Of(name);
             if(!positions.ContainsKey(hash)) return -1;
             return positions[hash];
         }

@@ -43,7 +43,7 @@ namespace Pomelo.Serialization
 
         public void AddInt(string name, int i)
         {
-            Serializer.AddInt(name.GetHashCode());
+            Serializer.AddInt(KeyHash.Of(name));
             // The length counts itself, so an int field takes 64 bits: 32 for the length and 32
             // for the value.
             Serializer.AddInt(BITS_IN_INT + BITS_IN_INT);
@@ -52,35 +52,35 @@ namespace Pomelo.Serialization
 
         public void AddByte(string name, byte b)
         {
-            Serializer.AddInt(name.GetHashCode());
+            Serializer.AddInt(KeyHash.Of(name));
             Serializer.AddInt(BITS_IN_INT + BITS_IN_BYTE);
             Serializer.AddByte(b);
         }
 
         public void AddBool(string name, bool b)
         {
-            Serializer.AddInt(name.GetHashCode());
+            Serializer.AddInt(KeyHash.Of(name));
             Serializer.AddInt(BITS_IN_INT + BITS_IN_BOOL);
             Serializer.AddBool(b);
         }
 
         public void AddLong(string name, long l)
         {
-            Serializer.AddInt(name.GetHashCode());
+            Serializer.AddInt(KeyHash.Of(name));
             Serializer.AddInt(BITS_IN_INT + BITS_IN_LONG);
             Serializer.AddLong(l);
         }
 
         public void AddDouble(string name, double d)
         {
-            Serializer.AddInt(name.GetHashCode());
+            Serializer.AddInt(KeyHash.Of(name));
             Serializer.AddInt(BITS_IN_INT + BITS_IN_DOUBLE);
             Serializer.AddDouble(d);
         }
 
         public void AddFloat(string name, float f)
         {
-            Serializer.AddInt(name.GetHashCode());
+            Serializer.AddInt(KeyHash.Of(name));
             Serializer.AddInt(BITS_IN_INT + BITS_IN_FLOAT);
             Serializer.AddFloat(f);
         }
@@ -92,7 +92,7 @@ namespace Pomelo.Serialization
 
         public void AddOther<T>(string name, T serializable) where T:IKeyBasedSerializable
         {
-            Serializer.AddInt(name.GetHashCode());
+            Serializer.AddInt(KeyHash.Of(name));
             // This group length is read back as the nested object's total length.
             var index = StartGroup();
             // Sub Fields
@@ -103,7 +103,7 @@ namespace Pomelo.Serialization
 
         public void AddList<T>(string name, List<T> serializables) where T:IKeyBasedSerializable
         {
-            Serializer.AddInt(name.GetHashCode());
+            Serializer.AddInt(KeyHash.Of(name));
             var index = StartGroup();           
             
             // The count is written inside the group, before the elements.
@@ -125,7 +125,7 @@ namespace Pomelo.Serialization
 
         public void AddArray<T>(string name, T[] serializables) where T:IKeyBasedSerializable
         {
-            Serializer.AddInt(name.GetHashCode());
+            Serializer.AddInt(KeyHash.Of(name));
             var index = StartGroup();
             
             Serializer.AddInt(serializables.Length);
@@ -144,7 +144,7 @@ namespace Pomelo.Serialization
 
         public void AddString(string name, string s)
         {
-            Serializer.AddInt(name.GetHashCode());
+            Serializer.AddInt(KeyHash.Of(name));
             // A string has variable length, so it is written as a group. The reader skips the
             // group length and then reads the string.
             var index = StartGroup();

@@ -1,0 +1,35 @@
+// Host: plays Unity's part. It registers the blank placeholder scenes, opens the first one (the one
+// holding Game), runs the player loop for the given number of game seconds, then pauses the app so
+// the game saves, and exits.
+using System;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 5f;
+        Start();
+        for (float t = 0; t < seconds && !Engine.QuitRequested; t += 1f / 60f)
+        {
+            Engine.Frame(1f / 60f);
+        }
+        Engine.SendApplicationPause(true);
+        Engine.Frame(1f / 60f);
+
+        bool ready = Game.HasInstance() && Game.Instance.Ready;
+        Debug.Log("Ready: " + ready + ", world: " + SaveManager.Current.CurrentWorld
+            + ", play time: " + (int)SaveManager.Current.PlayTime + " s, exceptions: " + Engine.ExceptionCount);
+        return ready && Engine.ExceptionCount == 0 ? 0 : 1;
+    }
+
+    /// <summary>Fresh engine, the placeholder scenes registered and the first scene open.</summary>
+    public static void Start()
+    {
+        Engine.Reset();
+        Scenes.Register();
+        SceneManager.LoadScene(Scenes.First);
+    }
+}

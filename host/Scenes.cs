@@ -1,0 +1,241 @@
+// Host: the blank placeholder scenes. Unity's scenes are not here; each builder puts the game's
+// components on empty GameObjects with the few values a scene holds (a site's building type, a
+// world's name, the baked grid), and Placeholder fills every other serialized reference.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Achievements;
+using Pomelo.Notifications;
+using Pomelo.SceneLoader;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+    public const string First = "Main";
+
+    // Views that are open when the game starts; every other panel starts hidden.
+    static readonly string[] OpenViews = { "MainMenu", "TopBar", "BuildingStats", "MissionsMenu" };
+
+    public static void Register()
+    {
+        SceneManager.RegisterBuilder(First, scene => BuildMain());
+        foreach (World world in ResourceList<World, Worlds>.List)
+        {
+            string name = world.Name;
+            SceneManager.RegisterBuilder(name, scene => BuildWorld(name));
+        }
+        foreach (BuildingType type in ResourceList<BuildingType, BuildingTypes>.List)
+        {
+            SceneManager.RegisterBuilder(type.SceneName, scene => BuildBuilding(type.SceneName));
+        }
+        foreach (Dino dino in ResourceList<Dino, Dinos>.List)
+        {
+            SceneManager.RegisterBuilder(dino.SceneName, scene => BuildDino(dino.SceneName));
+        }
+        foreach (GenericResource resource in ResourceList<GenericResource, GenericResources>.List)
+        {
+            SceneManager.RegisterBuilder(resource.SceneName, scene => BuildGeneric(resource.SceneName));
+        }
+    }
+
+    static void BuildMain()
+    {
+        var game = Placeholder.Object("Game", null, typeof(Game), typeof(SceneLoader), typeof(MissionsManager),
+            typeof(MilestoneManager), typeof(AdManager), typeof(AchievementManager), typeof(Purchaser),
+            typeof(NotificationsManager), typeof(Music), typeof(Ufos));
+        game.GetComponent<MissionsManager>().missions = Resources.Load<MissionList>("MissionList");
+        var music = game.GetComponent<Music>();
+        music.BaseMusicByAge = PerAge(game.transform, "Music", go =>
+        {
+            var source = Placeholder.Add<AudioSource>(go);
+            source.clip = new AudioClip();
+            return source;
+        });
+
+        var gui = Placeholder.Object("Gui", null, typeof(Gui), typeof(Canvas), typeof(GraphicRaycaster), typeof(GuiViews));
+        gui.layer = LayerMask.NameToLayer("UI");
+        ((RectTransform)gui.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+        Placeholder.Object("EventSystem", gui.transform, typeof(EventSystem));
+        Stretch(Placeholder.Object("WorldInput", gui.transform, typeof(WorldInput)));
+        Placeholder.Object("Loading", gui.transform, typeof(Loading));
+
+        Placeholder.Fill(game);
+        Placeholder.Fill(gui);
+
+        var views = gui.GetComponent<GuiViews>();
+        foreach (var field in typeof(GuiViews).GetFields())
+        {
+            if (field.GetValue(views) is Panel panel)
+            {
+                panel.gameObject.SetActive(Array.IndexOf(OpenViews, field.Name) >= 0);
+            }
+        }
+        var tutorial = views.StartTutorial.tutorial;
+        typeof(StepsTutorial).GetField("m_Steps", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tutorial, StartTutorialSteps());
+
+        var ufo = game.GetComponent<Ufos>().Template;
+        ufo.gameObject.layer = LayerMask.NameToLayer("Ovni");
+        Placeholder.Add<SphereCollider>(ufo.gameObject).radius = 2f;
+    }
+
+    /// <summary>
+    /// The start tutorial as the scene holds it: tap the world, buy the first dino, build the first
+    /// workplace and improve it.
+    /// </summary>
+    static TutorialStep[] StartTutorialSteps()
+    {
+        return new[]
+        {
+            Step(TutorialStep.StepType.WaitTaps, amount: 1),
+            Step(TutorialStep.StepType.WaitForDinoCost),
+            Step(TutorialStep.StepType.WaitForTotalDinos, amount: 1),
+            Step(TutorialStep.StepType.WaitForPanelVisible, panel: TutorialStep.PanelEnum.DinoUnlock),
+            Step(TutorialStep.StepType.WaitForBuildingCost, building: "Workplace1"),
+            Step(TutorialStep.StepType.WaitForBuilding, building: "Workplace1"),
+            Step(TutorialStep.StepType.WaitForImprovementLevel, amount: 3, building: "Workplace1"),
+        };
+    }
+
+    static TutorialStep Step(TutorialStep.StepType type, int amount = 0, string building = "", TutorialStep.PanelEnum panel = default)
+    {
+        return new TutorialStep { stepType = type, amount = amount, buildingName = building, panel = panel, name = type.ToString() };
+    }
+
+    static void BuildWorld(string name)
+    {
+        var root = Placeholder.Object(name, null, typeof(WorldBehaviour));
+        var world = root.GetComponent<WorldBehaviour>();
+        world.WorldName = name;
+
+        var ground = Placeholder.Object("Planet", root.transform, typeof(SphereCollider));
+        ground.layer = LayerMask.NameToLayer("World");
+        ground.GetComponent<SphereCollider>().radius = world.Radius;
+
+        var grid = Placeholder.Object("Grid", root.transform, typeof(SphereGrid)).GetComponent<SphereGrid>();
+        grid.Radius = world.Radius;
+        grid.Cells = BakeGrid(grid.Size);
+        world.Grid = grid;
+
+        var housing = Placeholder.Object("Housing", root.transform, typeof(Housing)).GetComponent<Housing>();
+        housing.transform.localPosition = Vector3.up * world.Radius;
+        housing.AgeHousing = PerAge(housing.transform, "Housing", go =>
+        {
+            var dinoReference = Placeholder.Object("MP_Dino", go.transform);
+            Placeholder.Object("Camera", dinoReference.transform, typeof(Camera)).SetActive(false);
+        });
+        world.Housing = housing;
+
+        // The sites of the workplaces of this world: list positions 0-6 are Earth's, 7-10 the
+        // Moon's and the rest Mars' (NotificationsByTimeSlots orders them so).
+        BuildingType[] types = ResourceList<BuildingType, BuildingTypes>.List;
+        var sites = new List<BuildingType>();
+        for (int i = 0; i < types.Length; i++)
+        {
+            string typeWorld = i < 7 ? "Earth" : i < 11 ? "Moon" : "Mars";
+            if (typeWorld == name)
+            {
+                sites.Add(types[i]);
+            }
+        }
+        for (int i = 0; i < sites.Count; i++)
+        {
+            var site = Placeholder.Object("Site" + (i + 1), root.transform, typeof(BuildingSite));
+            site.GetComponent<BuildingSite>().BuildingType = sites[i].Name;
+            Vector3 direction = Quaternion.AngleAxis(360f * i / sites.Count, Vector3.up) * Quaternion.AngleAxis(60, Vector3.right) * Vector3.up;
+            site.transform.localPosition = direction * world.Radius;
+            site.transform.localRotation = Quaternion.FromToRotation(Vector3.up, direction);
+        }
+        world.BuildingSites = root.GetComponentsInChildren<BuildingSite>(true);
+
+        // The generic resource that leads on from this world stands in it.
+        string generic = name == "Earth" ? IncrementalState.MOON_STATE_NAME : name == "Moon" ? IncrementalState.MARS_STATE_NAME : null;
+        if (generic != null)
+        {
+            var place = Placeholder.Object(generic, root.transform, typeof(GenericStateWorldObject));
+            place.GetComponent<GenericStateWorldObject>().ResourceName = generic;
+            place.transform.localPosition = Vector3.down * world.Radius;
+        }
+
+        Placeholder.Fill(root);
+    }
+
+    static void BuildBuilding(string sceneName)
+    {
+        var root = Placeholder.Object(sceneName, null, typeof(BuildingBehaviour));
+        root.layer = LayerMask.NameToLayer("Building");
+        var building = root.GetComponent<BuildingBehaviour>();
+        building.BuildingIterationsParent = Placeholder.Object("Stages", root.transform).transform;
+        for (int i = 0; i < 3; i++)
+        {
+            Placeholder.Object("Stage" + (i + 1), building.BuildingIterationsParent, typeof(BoxCollider))
+                .GetComponent<BoxCollider>().size = new Vector3(4, 4, 4);
+        }
+        Placeholder.Fill(root);
+    }
+
+    static void BuildDino(string sceneName)
+    {
+        var root = Placeholder.Object(sceneName, null, typeof(DinoBehaviour), typeof(Animator), typeof(SphereCollider));
+        root.layer = LayerMask.NameToLayer("Dino");
+        root.GetComponent<DinoBehaviour>().Animator = root.GetComponent<Animator>();
+        Placeholder.Fill(root);
+    }
+
+    static void BuildGeneric(string sceneName)
+    {
+        var root = Placeholder.Object(sceneName, null, typeof(GenericStateBehaviour));
+        Placeholder.Fill(root);
+    }
+
+    /// <summary>One child per age, each made by make, as the scene holds them.</summary>
+    static T[] PerAge<T>(Transform parent, string name, Func<GameObject, T> make)
+    {
+        Age[] ages = ResourceList<Age, Ages>.List;
+        var result = new T[ages.Length];
+        for (int i = 0; i < ages.Length; i++)
+        {
+            result[i] = make(Placeholder.Object(name + ages[i].Name, parent));
+        }
+        return result;
+    }
+
+    static GameObject[] PerAge(Transform parent, string name, Action<GameObject> make)
+    {
+        return PerAge(parent, name, go =>
+        {
+            make(go);
+            return go;
+        });
+    }
+
+    static void Stretch(GameObject go)
+    {
+        var rect = (RectTransform)go.transform;
+        rect.m_AnchorMin = Vector2.zero;
+        rect.m_AnchorMax = Vector2.one;
+        rect.sizeDelta = Vector2.zero;
+    }
+
+    /// <summary>The grid the editor bakes: every cell of the six cube faces, all walkable ground.</summary>
+    static SphereGrid.Cell[] BakeGrid(int size)
+    {
+        var cells = new SphereGrid.Cell[6 * size * size];
+        for (int axis = 0; axis < 6; axis++)
+        {
+            for (int i = 0; i < size; i++)
+            {
+                for (int j = 0; j < size; j++)
+                {
+                    cells[axis * size * size + i * size + j] = new SphereGrid.Cell
+                    {
+                        Axis = axis, I = i, J = j, Walkable = true, terrain = SphereGrid.TerrainType.Ground
+                    };
+                }
+            }
+        }
+        return cells;
+    }
+}

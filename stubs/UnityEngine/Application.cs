@@ -1,0 +1,34 @@
+// Stand-in for Unity's Application (UnityEngine core module).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public class Application
+    {
+        // UNITY_PERSISTENT_DATA_PATH if set, else <current directory>/persistent; read each time, folder created.
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(path))
+                {
+                    path = Path.Combine(Directory.GetCurrentDirectory(), "persistent");
+                }
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        public static bool isPlaying { get { return true; } }
+
+        // The bundle identifier (the Player Settings value); a placeholder one here.
+        public static string identifier { get; internal set; } = "com.example.game";
+
+        public static void Quit()
+        {
+            Engine.QuitRequested = true;
+        }
+    }
+}
