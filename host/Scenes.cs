@@ -173,6 +173,7 @@ public static class Scenes
             Placeholder.Object("Stage" + (i + 1), building.BuildingIterationsParent, typeof(BoxCollider))
                 .GetComponent<BoxCollider>().size = new Vector3(4, 4, 4);
         }
+        Placeholder.Object("Camera", root.transform, typeof(Camera));
         Placeholder.Fill(root);
     }
 
@@ -180,13 +181,24 @@ public static class Scenes
     {
         var root = Placeholder.Object(sceneName, null, typeof(DinoBehaviour), typeof(Animator), typeof(SphereCollider));
         root.layer = LayerMask.NameToLayer("Dino");
-        root.GetComponent<DinoBehaviour>().Animator = root.GetComponent<Animator>();
+        var dino = root.GetComponent<DinoBehaviour>();
+        dino.Animator = root.GetComponent<Animator>();
+        // The outfit of each age: a dressed model with its own Animator, hidden until worn.
+        Age[] ages = ResourceList<Age, Ages>.List;
+        dino.Clothes = new DinoWear[ages.Length];
+        for (int i = 0; i < ages.Length; i++)
+        {
+            var outfit = Placeholder.Object("Outfit" + ages[i].Name, root.transform, typeof(Animator));
+            outfit.SetActive(false);
+            dino.Clothes[i] = new DinoWear { Age = ages[i].Name, World = "", Options = new[] { outfit } };
+        }
         Placeholder.Fill(root);
     }
 
     static void BuildGeneric(string sceneName)
     {
         var root = Placeholder.Object(sceneName, null, typeof(GenericStateBehaviour));
+        Placeholder.Object("Camera", root.transform, typeof(Camera));
         Placeholder.Fill(root);
     }
 

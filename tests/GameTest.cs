@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -55,6 +57,28 @@ public abstract class GameTest : IDisposable
             Engine.Frame();
         }
         Assert.True(done(), "the condition never held");
+    }
+
+    /// <summary>A click on a button, as the pointer gives it (nothing happens when it is not interactable).</summary>
+    protected static void Click(Button button)
+    {
+        button.OnPointerClick(new PointerEventData(null) { eligibleForClick = true });
+        Engine.Frame();
+    }
+
+    /// <summary>A tap at a screen point: the world input casts its ray from there.</summary>
+    protected static void Tap(Vector2 screenPoint)
+    {
+        var input = UnityEngine.Object.FindObjectOfType<WorldInput>();
+        input.OnPointerClick(new PointerEventData(null) { position = screenPoint, eligibleForClick = true });
+        Engine.Frame();
+    }
+
+    /// <summary>Where a world point shows on the screen.</summary>
+    protected static Vector2 ScreenPoint(Vector3 worldPoint)
+    {
+        Vector3 viewport = Game.Instance.WorldCamera.Camera.WorldToViewportPoint(worldPoint);
+        return new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
     }
 
     /// <summary>SaveManager keeps the loaded save and its paths in statics; a new run starts without them.</summary>
