@@ -161,7 +161,14 @@ public static class Placeholder
     {
         if (typeof(ScriptableObject).IsAssignableFrom(type))
         {
-            return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+            if (type.IsAbstract)
+            {
+                return null;
+            }
+            // A blank asset holds what Unity's deserializer gives its fields ("" and empty arrays), no references.
+            var asset = ScriptableObject.CreateInstance(type);
+            FillObject(asset, type, owner, MaxDepth, 0, created);
+            return asset;
         }
         if (type == typeof(GameObject) || type == typeof(Transform) || type == typeof(RectTransform))
         {

@@ -17,7 +17,7 @@ public static class Scenes
     public const string First = "Main";
 
     // Views that are open when the game starts; every other panel starts hidden.
-    static readonly string[] OpenViews = { "MainMenu", "TopBar", "BuildingStats", "MissionsMenu" };
+    static readonly string[] OpenViews = { "MainMenu", "TopBar", "TechList", "BuildingStats", "MissionsMenu" };
 
     public static void Register()
     {
@@ -61,6 +61,10 @@ public static class Scenes
         Placeholder.Object("EventSystem", gui.transform, typeof(EventSystem));
         Stretch(Placeholder.Object("WorldInput", gui.transform, typeof(WorldInput)));
         Placeholder.Object("Loading", gui.transform, typeof(Loading));
+        // The debug panel stays closed; it paints the buttons' hit boxes when asked.
+        Placeholder.Object("Debug", gui.transform, typeof(DebugPanel)).SetActive(false);
+        // GuiViews holds the exit confirmation as a plain Panel; the scene's is a ConfirmExitPanel.
+        gui.GetComponent<GuiViews>().ConfirmExit = Placeholder.Object("ConfirmExit", gui.transform, typeof(ConfirmExitPanel)).GetComponent<ConfirmExitPanel>();
 
         Placeholder.Fill(game);
         Placeholder.Fill(gui);
@@ -74,29 +78,121 @@ public static class Scenes
             }
         }
         var tutorial = views.StartTutorial.tutorial;
-        typeof(StepsTutorial).GetField("m_Steps", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tutorial, StartTutorialSteps());
+        typeof(StepsTutorial).GetField("m_Steps", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tutorial, StartTutorialSteps(views.StartTutorial));
+        // Every button of the interface clicks when pressed.
+        var click = (AudioEvent)ScriptableObject.CreateInstance(typeof(AudioEvent));
+        click.Clips = new[] { new AudioClip() };
+        foreach (var button in gui.GetComponentsInChildren<Button>(true))
+        {
+            Placeholder.Add<ButtonAudio>(button.gameObject).AudioEvent = click;
+        }
 
         var ufo = game.GetComponent<Ufos>().Template;
         ufo.gameObject.layer = LayerMask.NameToLayer("Ovni");
         Placeholder.Add<SphereCollider>(ufo.gameObject).radius = 2f;
+
+        // The texts of the shop and ad panels as the scene writes them.
+        Text(views.Shop.HardCurrencyText, "{Amount}");
+        Text(views.Shop.Multiplier, "x{Multiplier}");
+        Text(views.HardCurrencyPurchased.MessageText, "+{Amount}");
+        Text(views.HardCurrencyGifted.MessageText, "+{Amount}");
+        Text(views.AdBoost.MessageText, "x{Boost} for {Hours} hours");
+        Text(views.AdBoost.VideosLeftText, "{N} videos left today");
+        Text(views.MainMenu.AdBoostTimer, "{Time}");
+        Text(views.Timewarp.Time, "{Time}");
+        Text(views.Timewarp.Amount, "{Currency} {Amount}");
+
+        // The top bar's counters, the dino button's price, a dino's count in the list and a HUD's total.
+        Text(views.TopBar.TapsText, "{Amount}");
+        Text(views.TopBar.DinosText, "{Amount}");
+        Text(views.BuildingStats.DinoUnlockButton.DinoCost, "{Currency}{Amount}");
+        Text(views.DinoList.Template.CountText, "x{Count}");
+        Text(views.BuildingStats.StatsTemplate.Total, "{Total}");
+        // The dino list scrolls a horizontal row.
+        Placeholder.Add<HorizontalLayoutGroup>(views.DinoList.Scroll.content.gameObject);
+
+        // A workplace's HUD: its level, output and next price; its improve button repeats while held.
+        BuildingHUDStats stats = views.BuildingStats.StatsTemplate;
+        Text(stats.CurrentLevel, "{Level}");
+        Text(stats.LevelUpCost, "{Currency}{Amount}");
+        Text(stats.GenerationContinuous, "{Amount}/s");
+        Text(stats.GenerationDiscrete, "{Amount}");
+        var improve = stats.ImproveButton.gameObject;
+        stats.ImproveButton = Placeholder.Object("ImproveButton", improve.transform.parent, typeof(RepeatButton), typeof(Image)).GetComponent<RepeatButton>();
+        UnityEngine.Object.DestroyImmediate(improve);
+        Placeholder.Fill(stats.ImproveButton.gameObject);
+        // The close-up swaps the model after a second and plays the site's timeline half a second later.
+        views.BuildingLevelUp.TimeToChangeBuilding = views.BuildingCreate.TimeToChangeBuilding = 1f;
+        views.BuildingLevelUp.TimeToSiteUpgrade = views.BuildingCreate.TimeToSiteUpgrade = 1.5f;
+
+        // The mission panel's texts hold the amount and building placeholders of the mission terms.
+        Text(views.MissionsMenu.missionContent, "{a} {b}");
+        Text(views.MissionsMenu.rewardContent, "{a}");
+
+        // A tech's price, the multiplier the asteroid prompt offers, the prestige multiplier and the UFO's bonus.
+        Text(views.TechList.AgeTemplate.ItemTemplate.PriceText, "{Currency}{Amount}");
+        Text(views.AsteroidPrompt.PromptText, "x{Percent}");
+        Text(views.UfoBonus.PriceText, "+{Currency}{Amount}");
+        Text(views.TopBar.FossilFuelText, "x{Amount}");
+        // The bonus shows for the length of its timeline.
+        Placeholder.Object("Bonus", views.UfoBonus.transform, typeof(UnityEngine.Playables.PlayableDirector))
+            .GetComponent<UnityEngine.Playables.PlayableDirector>().m_Duration = 2;
+    }
+
+    /// <summary>A text as the scene writes it: its template and a placeholder for each {Key} in it.</summary>
+    static void Text(TextSource text, string template)
+    {
+        text.Text = template;
+        foreach (System.Text.RegularExpressions.Match key in System.Text.RegularExpressions.Regex.Matches(template, "{(\\w+)}"))
+        {
+            text.Placeholders.Add(new TextSource.Placeholder { Key = key.Groups[1].Value });
+        }
     }
 
     /// <summary>
-    /// The start tutorial as the scene holds it: tap the world, buy the first dino, build the first
-    /// workplace and improve it.
+    /// The start tutorial as the scene holds it: the hint to tap the world, then the first dino, the
+    /// first workplace and its first improvements. The game saves at each action that follows a
+    /// wait and resumes there, so such an action shows again all its hint needs.
     /// </summary>
-    static TutorialStep[] StartTutorialSteps()
+    static TutorialStep[] StartTutorialSteps(StartTutorialPanel panel)
     {
+        // The hints start hidden; the steps show them.
+        panel.TapTheWorld.SetActive(false);
+        panel.BuyFarm.gameObject.SetActive(false);
+        var actions = Placeholder.Add<UITutorialActions>(panel.tutorial.gameObject);
         return new[]
         {
+            Action(() => panel.TapTheWorld.SetActive(true)),
             Step(TutorialStep.StepType.WaitTaps, amount: 1),
+            Action(() => panel.TapTheWorld.SetActive(true), () => panel.TapTheWorldText.SetLocalizedKey("TapTheWorldAgain")),
+            Step(TutorialStep.StepType.WaitTaps, amount: 1),
+            Action(() => panel.TapTheWorld.SetActive(true), () => panel.TapTheWorldText.SetLocalizedKey("TapTheWorldAgainAndAgain")),
             Step(TutorialStep.StepType.WaitForDinoCost),
+            Action(() => panel.TapTheWorld.SetActive(false)),
             Step(TutorialStep.StepType.WaitForTotalDinos, amount: 1),
+            Action(actions.PlayDinoTutorial),
             Step(TutorialStep.StepType.WaitForPanelVisible, panel: TutorialStep.PanelEnum.DinoUnlock),
             Step(TutorialStep.StepType.WaitForBuildingCost, building: "Workplace1"),
+            Action(() => panel.BuyFarm.gameObject.SetActive(true)),
             Step(TutorialStep.StepType.WaitForBuilding, building: "Workplace1"),
+            Action(() => panel.BuyFarm.gameObject.SetActive(false), () => actions.LookAtBuilding("Workplace1")),
+            Step(TutorialStep.StepType.WaitForPanelVisible, panel: TutorialStep.PanelEnum.BuildingCreate),
+            Action(() => actions.SetFarmTapTutorialActive(true)),
             Step(TutorialStep.StepType.WaitForImprovementLevel, amount: 3, building: "Workplace1"),
+            Action(() => actions.SetFarmTapTutorialActive(false)),
         };
+    }
+
+    /// <summary>An action step: the calls its UnityEvent holds.</summary>
+    static TutorialStep Action(params UnityEngine.Events.UnityAction[] calls)
+    {
+        var step = Step(TutorialStep.StepType.CustomAction);
+        step.customAction = new UnityEngine.Events.UnityEvent();
+        foreach (var call in calls)
+        {
+            step.customAction.AddListener(call);
+        }
+        return step;
     }
 
     static TutorialStep Step(TutorialStep.StepType type, int amount = 0, string building = "", TutorialStep.PanelEnum panel = default)
@@ -160,6 +256,12 @@ public static class Scenes
         }
 
         Placeholder.Fill(root);
+        // An empty site's build button shows the workplace's name and price.
+        foreach (BuildingSite site in world.BuildingSites)
+        {
+            Text(site.BuildButton.BuildTitle, "{Title}");
+            Text(site.BuildButton.BuildCost, "{Currency}{Amount}");
+        }
     }
 
     static void BuildBuilding(string sceneName)

@@ -44,14 +44,23 @@ public class Game : SingletonMonoBehaviour<Game>
     float saveTimer;
     bool changingWorld;
 
-    IEnumerator Start()
+    /// <summary>
+    /// The state is there from Awake: the views that are open in the scene read it when enabled.
+    /// </summary>
+    protected override void Awake()
     {
+        base.Awake();
         SaveGame save = SaveManager.Current;
         if (save.IncrementalState == null)
         {
             save.IncrementalState = new IncrementalState();
         }
         Incremental = save.IncrementalState;
+    }
+
+    IEnumerator Start()
+    {
+        SaveGame save = SaveManager.Current;
         UpdateMusicAndSFX();
 
         OfflineProgress progress = CreditTimeAway();

@@ -87,6 +87,12 @@ public class Gui : SingletonMonoBehaviour<Gui>
         Views.All.AddRange(GetComponentsInChildren<Panel>(true));
     }
 
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape))
+            BackButton();
+    }
+
     /// <summary>
     /// Shows the panel and puts it on top of the stack (once).
     /// </summary>

@@ -26,7 +26,7 @@ public class IncrementalSimulator
     public TimeSpan UpgradeTestTime = TimeSpan.FromMinutes(30);
     public int SessionCount;
     public int Multiplier = 1;
-    public double[] resetValues;
+    public double[] resetValues = new double[0];
     public double[] resetHours;
     public bool useResetTime;
     public bool debug;

@@ -98,4 +98,12 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
         Directory.Delete(DataPath, true);
     }
+
+    /// <summary>Starts the game again from the save on disk after the app quit (no pause, so no save on the way).</summary>
+    protected void StartAfterQuit()
+    {
+        Engine.Reset();
+        ForgetSave();
+        StartGame();
+    }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Android Java bridge (AndroidJavaObject, AndroidJavaClass; AndroidJNI module).
+// Stand-in for Unity's Android Java bridge (AndroidJavaObject, AndroidJavaClass; AndroidJNI module): calls are recorded and nothing answers, so the HMS billing stays unpaid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
