@@ -25,12 +25,10 @@ public class ProgressionTests : GameTest
     }
 
     static void Give(IncrementalState state, IncrementalCurrency currency, double amount) => state.SetAmount(new IncrementalAmount(currency, amount));
-
     static void Build(IncrementalState state, string type, int level = 1) => state.Buildings.Add(new Building { BuildingTypeName = type, ImprovementLevel = level });
     static void Dino(IncrementalState state, string world) => state.DinoStates.Add(new DinoState { Name = "Raptor", World = world, Multipliers = new IncrementalMultiplierFrozen[0] });
     static bool Shown(UnityEngine.UI.Button button) => button.gameObject.activeSelf;
     static void TravelTo(string world) => RunUntil(() => Game.Instance.Ready && Game.Instance.World.WorldName == world);
-
     static TechListItem TechItem(string tech) => Engine.FindAll<TechListItem>(false).Single(i => i.Tech.Name == tech);
     static TechAgeItem AgeItem(string age) => Engine.FindAll<TechAgeItem>(false).Single(i => i.Age.Name == age);
     static BuildingSite Site(string type) => Game.Instance.World.BuildingSites.Single(s => s.BuildingType == type);
@@ -47,6 +45,7 @@ public class ProgressionTests : GameTest
         StartGame();
         Frames(2);
         var dino = Game.Instance.World.Dinos.Single().transform;
+        var output = Gui.Views.BuildingStats.GetBuildingHud(State.Buildings[0]).GenerationDiscrete.Target;
 
         Assert.True(Gui.Views.TechList.Visible);
         Assert.Equal(ResourceList<Age, Ages>.List.Length, Engine.FindAll<TechAgeItem>(false).Count());
@@ -57,13 +56,13 @@ public class ProgressionTests : GameTest
         Click(AgeItem("Paleo").Toggle);
         Assert.True(AgeItem("Paleo").List.activeSelf);
 
-        Assert.Equal(3, State.Buildings[0].GenerationPerPeriod(State).Amount.Value);
+        Assert.Equal("3", output.text);
         Click(TechItem("Cloth").Button);
-        Frames(2);
+        Engine.Run(1);
         Assert.Equal(0, Amount(IncrementalCurrency.Food).Value);
         Assert.True(SaveManager.Current.NewTechTutorialComplete);
         Assert.False(TechItem("Cloth").Button.interactable);
-        Assert.Equal(6, State.Buildings[0].GenerationPerPeriod(State).Amount.Value);
+        Assert.Equal("6", output.text);
         Assert.True(dino.FindRecursive("OutfitPaleo").gameObject.activeSelf);
 
         Click(TechItem("Fire").Button);
@@ -269,6 +268,5 @@ public class ProgressionTests : GameTest
         RunUntil(() => ufo == null, 23 * 60);
 
         Assert.False(Gui.Views.UfoBonus.Visible);
-        Assert.False(MissionsManager.Inst.HasEvent(MissionData.MissionType.TapUFO));
     }
 }

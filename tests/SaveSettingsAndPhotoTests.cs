@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using I2.Loc;
 using Prime31;
 using UnityEngine;
@@ -164,8 +165,13 @@ public class SaveSettingsAndPhotoTests : GameTest
         {
             Click(Secret.GetGiftButton);
             Click(Secret.UploadSaveGame);
-            // The request's outcome: the failed lookup of its host, an HTTP error or the success.
-            RunUntil(() => new[] { "uploads.example", "HTTP/", "Upload complete" }.Any(log.ToString().Contains), 3000);
+            // The request's outcome (the failed lookup of its host, an HTTP error or the success) comes
+            // in real time, so each frame waits 10 ms.
+            RunUntil(() =>
+            {
+                Thread.Sleep(10);
+                return new[] { "uploads.example", "HTTP/", "Upload complete" }.Any(log.ToString().Contains);
+            }, 3000);
         }
         finally
         {

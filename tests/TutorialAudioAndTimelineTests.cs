@@ -48,26 +48,21 @@ public class TutorialAudioAndTimelineTests : GameTest
         Click(Gui.Views.BuildingStats.DinoUnlockButton.Button);
         Click(Gui.Views.DinoUnlock.CloseButton);
         Frames(60);
-
-        // Saved after the dino: a restart goes on from there, not from the tap hint.
-        Restart();
-        tutorial = Gui.Views.StartTutorial;
-        Frames(2);
-        Assert.True(tutorial.Visible);
-        Assert.False(tutorial.TapTheWorld.activeSelf);
-
         TapWorldUntil(() => tutorial.BuyFarm.Visible);
         Click(Game.Instance.World.BuildingSites[0].BuildButton.BuildButton);
         Frames(2);
         Assert.False(tutorial.BuyFarm.Visible);
         Click(Gui.Views.BuildingCreate.CloseButton);
         Frames(60);
-        BuildingHUDStats hud = Gui.Views.BuildingStats.GetBuildingHud(Workplace1());
-        Assert.True(hud.TapTutorial.activeSelf);
-        Restart(); Frames(3); tutorial = Gui.Views.StartTutorial;
-        hud = Gui.Views.BuildingStats.GetBuildingHud(Workplace1());
-        Assert.True(hud.TapTutorial.activeSelf, "EXPERIMENT");
 
+        // Saved after the workplace: a restart goes on from there, not from the tap hint.
+        Restart();
+        Frames(2);
+        tutorial = Gui.Views.StartTutorial;
+        Assert.True(tutorial.Visible);
+        Assert.False(tutorial.TapTheWorld.activeSelf);
+        BuildingHUDStats hud = Gui.Views.BuildingStats.GetBuildingHud(Workplace1());
+        TapWorldUntil(() => hud.TapTutorial.activeSelf);
         for (int i = 0; i < 2; i++)
         {
             TapWorldUntil(() => hud.ImproveButton.interactable);

@@ -86,6 +86,8 @@ namespace UnityEngine
                 {
                     m_StartPosition = value;
                     m_StartTime = Time.time;
+                    // A Play right after the seek restarts from here.
+                    m_StoppedPosition = value;
                 }
                 else
                 {
