@@ -2,13 +2,11 @@
 // nobody assigned get what Unity's deserializer and a blank prefab would give them: "" for strings, empty
 // arrays and lists, new [Serializable] objects, and a blank object of the field's type for references.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Playables;
 using UnityEngine.UI;
 
 public static class Placeholder
@@ -161,10 +159,6 @@ public static class Placeholder
     {
         if (typeof(ScriptableObject).IsAssignableFrom(type))
         {
-            if (type.IsAbstract)
-            {
-                return null;
-            }
             // A blank asset holds what Unity's deserializer gives its fields ("" and empty arrays), no references.
             var asset = ScriptableObject.CreateInstance(type);
             FillObject(asset, type, owner, MaxDepth, 0, created);
@@ -187,10 +181,6 @@ public static class Placeholder
             {
                 return unique;
             }
-            if (type.IsAbstract && !Concrete.ContainsKey(type))
-            {
-                return null;
-            }
             var go = Object(name, owner.transform);
             var component = Add(go, type);
             created(go);
@@ -200,10 +190,10 @@ public static class Placeholder
         return type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null ? null : Activator.CreateInstance(type);
     }
 
-    // Views and singletons exist once: a field of their type points at the one already there.
+    // Views exist once: a field of their type points at the one already there.
     static Component Unique(Type type)
     {
-        bool unique = typeof(GuiView).IsAssignableFrom(type) || type == typeof(GuiViews) || IsSingleton(type);
+        bool unique = typeof(GuiView).IsAssignableFrom(type) || type == typeof(GuiViews);
         if (!unique)
         {
             return null;
@@ -211,23 +201,10 @@ public static class Placeholder
         return Engine.FindAll<Component>(true).FirstOrDefault(c => c.GetType() == type);
     }
 
-    static bool IsSingleton(Type type)
-    {
-        for (var t = type; t != null; t = t.BaseType)
-        {
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(SingletonMonoBehaviour<>))
-            {
-                return true;
-            }
-        }
-        return false;
-    }
-
     static bool IsSerializableClass(Type type)
     {
-        return (type.IsDefined(typeof(SerializableAttribute), false) || type.Assembly != GameAssembly) && !type.IsAbstract && !type.IsInterface
-            && (type.IsValueType || type.GetConstructor(Type.EmptyTypes) != null)
-            && !typeof(Delegate).IsAssignableFrom(type);
+        return (type.IsDefined(typeof(SerializableAttribute), false) || type.Assembly != GameAssembly)
+            && (type.IsValueType || type.GetConstructor(Type.EmptyTypes) != null);
     }
 
     static IEnumerable<FieldInfo> SerializedFields(Type type)
@@ -236,7 +213,7 @@ public static class Placeholder
         {
             foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if (field.IsInitOnly || field.IsNotSerialized || typeof(Delegate).IsAssignableFrom(field.FieldType))
+                if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(field.FieldType))
                 {
                     continue;
                 }

@@ -1,7 +1,6 @@
 // Host: plays Unity's part. It registers the blank placeholder scenes, opens the first one (the one
 // holding Game), runs the player loop for the given number of game seconds, then pauses the app so
 // the game saves, and exits.
-using System;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,6 +1,7 @@
 // Host: the blank placeholder scenes. Unity's scenes are not here; each builder puts the game's
 // components on empty GameObjects with the few values a scene holds (a site's building type, a
-// world's name, the baked grid), and Placeholder fills every other serialized reference.
+// world's name, the baked grid, text templates, the start tutorial's steps, a few timings), and
+// Placeholder fills every other serialized field.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

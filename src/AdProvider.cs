@@ -2,7 +2,7 @@ using System.Collections;
 
 /// <summary>
 /// Ad back-end held by AdManager. This base is the back-end with no ads: no rewarded video is
-/// ever ready, ShowVideo ends at once and no reward is earned. A real back-end overrides these.
+/// ever ready, ShowVideo ends at once and no reward is earned.
 /// </summary>
 public class AdProvider
 {

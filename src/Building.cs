@@ -10,13 +10,13 @@ using Pomelo.Serialization;
 [Serializable]
 public class Building : IKeyBasedSerializable {
 
-	public const int LevelsPerIteration = 10;
-	public const double IterationMultiplier = 2;
+	private const int LevelsPerIteration = 10;
+	private const double IterationMultiplier = 2;
 	/// <summary>
 	/// A tap on the building moves its timer this far toward the next payout (the tap timeline
 	/// runs at 4x for half a second, 1.5 seconds ahead of normal speed).
 	/// </summary>
-	public const double TapSeconds = 1.5;
+	private const double TapSeconds = 1.5;
 
 	public string BuildingTypeName;
 	/// <summary>

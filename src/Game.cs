@@ -6,11 +6,11 @@ using UnityEngine.Audio;
 using Pomelo.SceneLoader;
 
 /// <summary>
-/// Owns the running game. Start loads the save and credits the time away, loads the building, dino
-/// and generic resource scenes (their roots are kept, inactive, as prefabs) and then the world scene
-/// of the saved world, puts the saved buildings and dinos in it and offers the offline earnings.
-/// Each frame it advances the incremental state, and it saves every SaveInterval seconds and on
-/// pause.
+/// Owns the running game. Awake takes the incremental state from the save; Start credits the time
+/// away, loads the building, dino and generic resource scenes (their roots are kept, inactive, as
+/// prefabs) and then the world scene of the saved world, puts the saved buildings and dinos in it
+/// and offers the offline earnings. Each frame it advances the incremental state, and it saves
+/// every SaveInterval seconds and on pause.
 /// </summary>
 public class Game : SingletonMonoBehaviour<Game>
 {
@@ -166,11 +166,6 @@ public class Game : SingletonMonoBehaviour<Game>
     /// </summary>
     void OnApplicationPause(bool paused)
     {
-        if (!Ready)
-        {
-            return;
-        }
-
         if (paused)
         {
             SaveIncremental();

@@ -19,12 +19,10 @@ public static class GameServices
             if (success)
             {
                 GooglePlayManager.Instance.SignedIn();
-                if (SingletonMonoBehaviour<AchievementManager>.HasInstance())
-                    SingletonMonoBehaviour<AchievementManager>.Instance.ReportAllAchieved();
+                SingletonMonoBehaviour<AchievementManager>.Instance.ReportAllAchieved();
             }
 
-            if (onDone != null)
-                onDone();
+            onDone();
         });
     }
 

@@ -82,7 +82,7 @@ public class Gui : SingletonMonoBehaviour<Gui>
 
     void Start()
     {
-        // Every panel under the Gui, so GuiViews.CurrentHideMask sees all of them.
+        // Every panel under the Gui, so GuiViews.CurrentHideMask and BackButton see all of them.
         Views.All.Clear();
         Views.All.AddRange(GetComponentsInChildren<Panel>(true));
     }
@@ -117,7 +117,7 @@ public class Gui : SingletonMonoBehaviour<Gui>
     /// panels first (last pushed first), then the other panels from the last in the hierarchy;
     /// with none, the exit confirmation opens.
     /// </summary>
-    public void BackButton()
+    void BackButton()
     {
         for (int i = panels.Count - 1; i >= 0; i--)
         {

@@ -6,9 +6,9 @@ using TMPro;
 public static class LocalizationHelper
 {
     /// <summary>
-    /// Gives the text the font asset of the current language before localized text goes into it.
-    /// The game's term table holds English only, whose glyphs every text's own font covers, so
-    /// each text keeps its font (null, as TextSource may pass, has none to keep).
+    /// Called before localized text goes into a text (TextSource may pass null). The game's term
+    /// table holds English only, whose glyphs every text's own font covers, so each text keeps
+    /// its font and there is nothing to change.
     /// </summary>
     public static void LocalizeFont(TMP_Text text)
     {

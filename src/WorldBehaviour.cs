@@ -39,7 +39,6 @@ public class WorldBehaviour : MonoBehaviour
                 return;
             }
         }
-        Debug.LogError("No site for " + buildingType + " in " + WorldName);
     }
 
     /// <summary>
@@ -64,10 +63,6 @@ public class WorldBehaviour : MonoBehaviour
             Dinos[i].Tap();
         }
 
-        MilestoneManager milestones = FindObjectOfType<MilestoneManager>();
-        if (milestones != null)
-        {
-            milestones.ReportProgress(MilestoneType.TapTarget, 1);
-        }
+        FindObjectOfType<MilestoneManager>().ReportProgress(MilestoneType.TapTarget, 1);
     }
 }

@@ -71,7 +71,7 @@ public class WorldCamera : MonoBehaviour, WorldInputHandler
     public void TransitionFromCustom(Camera from, float time)
     {
         CustomFollow = null;
-        if (from == null || time <= 0)
+        if (from == null)
         {
             transitionTime = 0;
             return;

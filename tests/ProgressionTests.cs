@@ -206,7 +206,7 @@ public class ProgressionTests : GameTest
         Dino(save, "Earth");
         StartGame();
         Frames(2);
-                Assert.True(Top.Asteroid.activeSelf);
+        Assert.True(Top.Asteroid.activeSelf);
 
         Click(Top.AsteroidButton);
         Assert.True(Gui.Views.AsteroidPrompt.Visible);

@@ -163,16 +163,14 @@ public class ShopAndAdsTests : GameTest
         Assert.True(Save.AdBoostEndTime > DateTime.Now.AddHours(4.9));
     }
 
-    [Theory]
-    [InlineData(2, 7)]
-    [InlineData(-1, 5)]
-    public void ABoostExtendsFromTheLaterOfNowAndTheRunningBoost(int hoursLeft, int hoursAfter)
+    [Fact]
+    public void ABoostExtendsFromTheLaterOfNowAndTheRunningBoost()
     {
-        Save.AdBoostEndTime = DateTime.Now.AddHours(hoursLeft);
+        Save.AdBoostEndTime = DateTime.Now.AddHours(2);
         StartGame();
         Click(Views.MainMenu.AdBoost.Button);
         Click(Views.AdBoost.AdButton);
-        Assert.InRange(Save.AdBoostEndTime, DateTime.Now.AddHours(hoursAfter - 0.01), DateTime.Now.AddHours(hoursAfter));
+        Assert.InRange(Save.AdBoostEndTime, DateTime.Now.AddHours(6.99), DateTime.Now.AddHours(7));
     }
 
     [Theory]

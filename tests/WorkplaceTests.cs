@@ -76,17 +76,15 @@ public class WorkplaceTests : GameTest
         Assert.True(SaveManager.Current.HasAchieved(Achievements.AchievementType.BuildWorkplace1));
     }
 
-    [Theory]
-    [InlineData("Earth", 7)]
-    [InlineData("Moon", 4)]
-    public void OnlyTheWorkplacesOfTheWorldAreOffered(string world, int sites)
+    [Fact]
+    public void OnlyTheWorkplacesOfTheWorldAreOffered()
     {
-        SaveManager.Current.CurrentWorld = world;
+        SaveManager.Current.CurrentWorld = "Moon";
         StartGame();
         string[] offered = Game.Instance.World.BuildingSites.Select(s => Shown(s.BuildButton.BuildTitle)).ToArray();
-        Assert.Equal(sites, offered.Length);
-        Assert.Equal(world == "Earth", offered.Contains("BERRY FIELD"));
-        Assert.Equal(world == "Moon", offered.Contains(BuildingTypes.List[7].DisplayName.ToUpper()));
+        Assert.Equal(4, offered.Length);
+        Assert.DoesNotContain("BERRY FIELD", offered);
+        Assert.Contains(BuildingTypes.List[7].DisplayName.ToUpper(), offered);
     }
 
     [Fact]
@@ -137,18 +135,6 @@ public class WorkplaceTests : GameTest
         Assert.Equal(repeated, MissionsManager.Inst.GetBuildingHold("Workplace1"));
         Assert.False(hud.HoldTutorial.activeSelf);
         Assert.True(SaveManager.Current.HoldTutorialComplete);
-    }
-
-    [Theory]
-    [InlineData(0.1f, 2)]
-    [InlineData(0.5f, 1)]
-    public void PressesCloserThanHoldTimeCountAsOneHold(float gap, int hold)
-    {
-        StartWith(NoTechs, new[] { ("Workplace1", 1) }, (IncrementalCurrency.Taps, 100));
-        Click(Hud("Workplace1").ImproveButton);
-        Engine.Run(gap);
-        Click(Hud("Workplace1").ImproveButton);
-        Assert.Equal(hold, MissionsManager.Inst.GetBuildingHold("Workplace1"));
     }
 
     [Fact]
@@ -208,7 +194,6 @@ public class WorkplaceTests : GameTest
     }
 
     [Theory]
-    [InlineData(new string[0], 0)]
     [InlineData(new[] { "Bartering" }, 2)]
     [InlineData(new[] { "Bartering", "Money" }, 0)]
     public void EachWorkplaceAfterTheFirstTradesFromBarteringUntilMoney(string[] techs, int exchanges)

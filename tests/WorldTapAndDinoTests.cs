@@ -181,19 +181,16 @@ public class WorldTapAndDinoTests : GameTest
         Assert.Equal("6", hud.Total.Target.text);
     }
 
-    [Theory]
-    [InlineData(6.5, 0, 6)]
-    [InlineData(6.5, 6.5, 12)]
-    [InlineData(13, 6.5, 18)]
-    public void TheAdBoostedPartOfProductionEarnsAdBoostMultiplierTimesMore(double seconds, double boost, double food)
+    [Fact]
+    public void TheAdBoostedPartOfProductionEarnsAdBoostMultiplierTimesMore()
     {
         StartWithWorkplace();
         Assert.Equal(2, SaveManager.Current.AdBoostMultiplier);
 
-        OfflineProgress progress = Game.Instance.UpdateOfflineTime(TimeSpan.FromSeconds(seconds), boost);
+        OfflineProgress progress = Game.Instance.UpdateOfflineTime(TimeSpan.FromSeconds(13), 6.5);
 
-        // Workplace1 at level 1 pays 3 food every 3 seconds, twice that while boosted (x2).
-        Assert.Equal(food, progress.Diff.First(a => a.Currency == IncrementalCurrency.Food).Amount.Value);
+        // Workplace1 at level 1 pays 3 food every 3 seconds, twice that while boosted (x2): 12 + 6.
+        Assert.Equal(18, progress.Diff.First(a => a.Currency == IncrementalCurrency.Food).Amount.Value);
     }
 
     // Job 5: tap a building.

@@ -25,7 +25,6 @@ namespace UnityEngine.Playables
     {
         internal double time;
         internal double speed = 1d;
-        internal double duration = double.MaxValue;
         internal readonly List<Playable> inputs = new List<Playable>();
         internal readonly List<float> weights = new List<float>();
         internal int outputCount;

@@ -23,35 +23,5 @@ namespace UnityEngine.Playables
         {
             playable.node.time = value;
         }
-
-        internal static double GetDuration<U>(this U playable) where U : struct, IPlayable
-        {
-            return playable.node.duration;
-        }
-
-        internal static void SetDuration<U>(this U playable, double value) where U : struct, IPlayable
-        {
-            playable.node.duration = value;
-        }
-
-        internal static int GetInputCount<U>(this U playable) where U : struct, IPlayable
-        {
-            return playable.node.inputs.Count;
-        }
-
-        internal static Playable GetInput<U>(this U playable, int inputIndex) where U : struct, IPlayable
-        {
-            return playable.node.inputs[inputIndex];
-        }
-
-        internal static float GetInputWeight<U>(this U playable, int inputIndex) where U : struct, IPlayable
-        {
-            return playable.node.weights[inputIndex];
-        }
-
-        internal static void SetInputWeight<U>(this U playable, int inputIndex, float weight) where U : struct, IPlayable
-        {
-            playable.node.weights[inputIndex] = weight;
-        }
     }
 }

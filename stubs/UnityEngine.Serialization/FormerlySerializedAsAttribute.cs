@@ -12,7 +12,5 @@ namespace UnityEngine.Serialization
         {
             m_oldName = oldName;
         }
-
-        public string oldName { get { return m_oldName; } }
     }
 }

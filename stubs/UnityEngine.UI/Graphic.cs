@@ -36,13 +36,5 @@ namespace UnityEngine.UI
             vh.Clear();
             vh.AddUIVertexQuad(quad);
         }
-
-        // Hook (tests): builds the mesh the way the canvas does before it renders a dirty graphic.
-        internal VertexHelper PopulateMesh()
-        {
-            VertexHelper vh = new VertexHelper();
-            OnPopulateMesh(vh);
-            return vh;
-        }
     }
 }

@@ -13,19 +13,6 @@ namespace UnityEngine
         [SerializeField] private int m_CullingMask = -1;
         [SerializeField] private RenderTexture m_TargetTexture;
 
-        // Vertical field of view in degrees.
-        public float fieldOfView
-        {
-            get { return m_FieldOfView; }
-            set { m_FieldOfView = value; }
-        }
-
-        public float nearClipPlane
-        {
-            get { return m_NearClipPlane; }
-            set { m_NearClipPlane = value; }
-        }
-
         public float aspect
         {
             get { return (float)Screen.width / Screen.height; }

@@ -14,10 +14,6 @@ namespace UnityEngine
         internal SceneData m_Scene;
         private int m_Layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         // Active, a root of the scene being built, else of the active scene.
         public GameObject(string name)
         {
@@ -127,11 +123,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
         }
 
         // Depth first, this object included; inactive objects only with includeInactive.

@@ -11,11 +11,6 @@ namespace UnityEngine
             get { return m_Texture; }
         }
 
-        public Rect rect
-        {
-            get { return m_Rect; }
-        }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             return new Sprite { m_Texture = texture, m_Rect = rect };

@@ -26,8 +26,6 @@ namespace UnityEngine
 
         public bool isDone { get { return CheckDone(); } }
 
-        public float progress { get { return isDone ? 1f : m_Progress; } internal set { m_Progress = value; } }
-
         internal virtual bool CheckDone()
         {
             return m_IsDone;
