@@ -74,6 +74,21 @@ public abstract class GameTest : IDisposable
         Engine.Frame();
     }
 
+    /// <summary>Taps the middle of the planet count times.</summary>
+    protected static void TapPlanet(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Tap(ScreenPoint(Vector3.zero));
+        }
+    }
+
+    /// <summary>What a text shows on the screen.</summary>
+    protected static string Shown(TextSource text)
+    {
+        return text.Target.text;
+    }
+
     /// <summary>Where a world point shows on the screen.</summary>
     protected static Vector2 ScreenPoint(Vector3 worldPoint)
     {

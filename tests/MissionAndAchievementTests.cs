@@ -12,14 +12,6 @@ public class MissionAndAchievementTests : GameTest
     static MilestoneManager Milestones => UnityEngine.Object.FindObjectOfType<MilestoneManager>();
     static IncrementalUpgrade Workplace1 => ResourceList<BuildingType, BuildingTypes>.ByName("Workplace1").IncrementalUpgrade;
 
-    static void TapPlanet(int count)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            Tap(ScreenPoint(Vector3.zero));
-        }
-    }
-
     /// <summary>Taps for its price, builds it at its site and closes the close-up.</summary>
     static BuildingBehaviour BuildFirstWorkplace()
     {

@@ -8,7 +8,6 @@ public class ShopAndAdsTests : GameTest
     static GuiViews Views => Gui.Views;
     static SaveGame Save => SaveManager.Current;
     static double Taps => Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount.Value;
-    static string Shown(TextSource text) => text.Target.text;
 
     /// <summary>Starts a game whose save holds these diamonds and one dino (one auto tap a second).</summary>
     void StartWithADino(int diamonds = 0, bool tutorialDone = false)

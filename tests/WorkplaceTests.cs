@@ -9,7 +9,6 @@ public class WorkplaceTests : GameTest
     static readonly string[] NoTechs = { };
     static IncrementalState State => Game.Instance.Incremental;
     static double Amount(IncrementalCurrency currency) => State.GetAmount(currency).Amount.Value;
-    static string Shown(TextSource text) => text.Target.text;
     static string Price(IncrementalCurrency currency, int amount) => GuiHelper.CurrencySprite(currency) + amount;
     static BuildingHUDStats Hud(string type) => Gui.Views.BuildingStats.GetBuildingHud(State.GetBuildingOfType(BuildingTypes.ByName(type)));
     static BuildingSite Site(string type) => Game.Instance.World.BuildingSites.Single(s => s.BuildingType == type);

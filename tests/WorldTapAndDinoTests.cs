@@ -12,14 +12,6 @@ public class WorldTapAndDinoTests : GameTest
     static Vector2 Planet => ScreenPoint(Vector3.zero);
     static Dino[] AllDinos => ResourceList<Dino, Dinos>.List;
 
-    static void TapPlanet(int count)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            Tap(Planet);
-        }
-    }
-
     /// <summary>A save holding Workplace1, started again from it.</summary>
     void StartWithWorkplace()
     {

@@ -26,7 +26,6 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        [SerializeField] private Vector3 m_Center = Vector3.zero;
         [SerializeField] private float m_Radius = 0.5f;
 
         public float radius
@@ -40,7 +39,7 @@ namespace UnityEngine
             point = Vector3.zero;
             Vector3 scale = transform.lossyScale;
             float worldRadius = m_Radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
-            Vector3 worldCenter = transform.TransformPoint(m_Center);
+            Vector3 worldCenter = transform.position;
             if (!Physics.RaySphere(origin - worldCenter, direction, worldRadius + radius, out distance))
             {
                 return false;
@@ -53,7 +52,6 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        [SerializeField] private Vector3 m_Center = Vector3.zero;
         [SerializeField] private Vector3 m_Size = Vector3.one;
 
         public Vector3 size
@@ -73,7 +71,7 @@ namespace UnityEngine
                 Math.Abs(m_Size.z * scale.z) * 0.5f,
             };
             // The box's own frame without scale, so distances stay world distances.
-            Vector3 worldCenter = transform.TransformPoint(m_Center);
+            Vector3 worldCenter = transform.position;
             Quaternion rotation = transform.rotation;
             Quaternion toLocal = Quaternion.Inverse(rotation);
             Vector3 o = toLocal * (origin - worldCenter);

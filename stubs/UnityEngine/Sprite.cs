@@ -1,10 +1,9 @@
-// Stand-in for Unity's Sprite (UnityEngine core module): a rectangle of a texture.
+// Stand-in for Unity's Sprite (UnityEngine core module): an image made from a texture.
 namespace UnityEngine
 {
     public sealed class Sprite : Object
     {
         private Texture2D m_Texture;
-        private Rect m_Rect;
 
         public Texture2D texture
         {
@@ -13,7 +12,7 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { m_Texture = texture, m_Rect = rect };
+            return new Sprite { m_Texture = texture };
         }
     }
 }

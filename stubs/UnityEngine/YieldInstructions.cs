@@ -22,7 +22,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         private bool m_IsDone;
-        private float m_Progress;
 
         public bool isDone { get { return CheckDone(); } }
 
@@ -34,7 +33,6 @@ namespace UnityEngine
         internal void Complete()
         {
             m_IsDone = true;
-            m_Progress = 1f;
         }
     }
 }
