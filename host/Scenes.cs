@@ -138,6 +138,71 @@ public static class Scenes
         // The bonus shows for the length of its timeline.
         Placeholder.Object("Bonus", views.UfoBonus.transform, typeof(UnityEngine.Playables.PlayableDirector))
             .GetComponent<UnityEngine.Playables.PlayableDirector>().m_Duration = 2;
+
+        // The texts of the offline offer, the dino list's price, a HUD's payout, the shop, the store,
+        // the ad boost's in-app offer and the start tutorial's first hint.
+        Text(views.OfflineOffer.Time, "{Time}");
+        Text(views.OfflineOffer.Amount, "{Currency} {Amount}");
+        Text(views.DinoList.NewDinoPrice, "{Currency}{Amount}");
+        Text(stats.GenerationTimelineCurrency, "+{Currency}");
+        Text(views.Shop.ItemTemplate.Cost, "{Amount}");
+        Text(views.Shop.StarterPackDescription, "{Diamonds} diamonds, {TimeWarp}, {Multiplier}");
+        Text(views.HardCurrencyStore.ItemTemplate.Reward, "{Amount}");
+        Text(views.HardCurrencyStore.TotalText, "{Amount}");
+        Text(views.AdBoost.TimerText, "{Time}");
+        Text(views.AdBoost.InAppText, "x{Boost}");
+        Text(views.AdBoost.InAppCost, "{Cost}");
+        Text(views.StartTutorial.TapTheWorldText, "Tap the world!");
+
+        // What the code shows or hides with a container sits inside it.
+        Inside(views.Shop.GiftSection, views.Shop.OpenGiftButton);
+        Inside(views.MissionsMenu.missionContainer, views.MissionsMenu.missionContent);
+        Inside(views.MissionsMenu.rewardContainer, views.MissionsMenu.rewardContent, views.MissionsMenu.claimRewardButton);
+        Inside(views.TopBar.Asteroid, views.TopBar.AsteroidButton);
+        Inside(views.Settings.GooglePlayContainer, views.Settings.GooglePlay);
+        Inside(views.Settings.RestorePurchasesContainer, views.Settings.RestorePurchases);
+        Inside(views.StartTutorial.TapTheWorld, views.StartTutorial.TapTheWorldText);
+        Inside(views.DinoCamera.TutorialParent, views.DinoCamera.TutorialText);
+        Inside(views.TechList.AgeTemplate.List, views.TechList.AgeTemplate.ItemTemplate);
+        foreach (BuildingHUDBase hud in new BuildingHUDBase[] { views.BuildingStats.DinoUnlockButton, stats, views.BuildingStats.ExchangeTemplate, views.StartTutorial.BuyFarm })
+        {
+            HudContent(hud);
+            // It fades out as its point goes round the back of the planet (the planet's radius).
+            hud.ZOffset = 30;
+        }
+        // The dino button shows only once a dino can be bought.
+        views.BuildingStats.DinoUnlockButton.gameObject.SetActive(false);
+    }
+
+    /// <summary>Puts the contents inside the container, as the scene holds them.</summary>
+    static void Inside(GameObject container, params Component[] contents)
+    {
+        foreach (var content in contents)
+        {
+            content.transform.SetParent(container.transform, false);
+        }
+    }
+
+    /// <summary>
+    /// A HUD's pivot holds its content, which holds all that the HUD shows, so that it hides behind
+    /// the planet; its timelines stay on the HUD.
+    /// </summary>
+    static void HudContent(BuildingHUDBase hud)
+    {
+        var shown = new List<Transform>();
+        for (int i = 0; i < hud.transform.childCount; i++)
+        {
+            Transform child = hud.transform.GetChild(i);
+            if (child != hud.Pivot && child != hud.Content.transform && child.GetComponent<UnityEngine.Playables.PlayableDirector>() == null)
+            {
+                shown.Add(child);
+            }
+        }
+        hud.Content.transform.SetParent(hud.Pivot, false);
+        foreach (Transform child in shown)
+        {
+            child.SetParent(hud.Content.transform, false);
+        }
     }
 
     /// <summary>A text as the scene writes it: its template and a placeholder for each {Key} in it.</summary>

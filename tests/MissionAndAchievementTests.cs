@@ -54,6 +54,9 @@ public class MissionAndAchievementTests : GameTest
         Frames(2);
         Assert.True(Missions.Visible);
         Assert.Equal("Tap any workplace 10 times", Missions.missionContent.Target.text);
+        // The claim button is in the reward view, which shows only once a mission is done.
+        Click(Missions.claimRewardButton);
+        Assert.Equal(0, SaveManager.Current.HardCurrency);
 
         var building = BuildFirstWorkplace();
         Vector2 point = ScreenPoint(building.transform.position + building.transform.up * 2);

@@ -29,9 +29,19 @@ public class ProgressionTests : GameTest
     static void Dino(IncrementalState state, string world) => state.DinoStates.Add(new DinoState { Name = "Raptor", World = world, Multipliers = new IncrementalMultiplierFrozen[0] });
     static bool Shown(UnityEngine.UI.Button button) => button.gameObject.activeSelf;
     static void TravelTo(string world) => RunUntil(() => Game.Instance.Ready && Game.Instance.World.WorldName == world);
-    static TechListItem TechItem(string tech) => Engine.FindAll<TechListItem>(false).Single(i => i.Tech.Name == tech);
+    static TechListItem TechItem(string tech) => Engine.FindAll<TechListItem>(true).Single(i => i.Tech.Name == tech);
     static TechAgeItem AgeItem(string age) => Engine.FindAll<TechAgeItem>(false).Single(i => i.Age.Name == age);
     static BuildingSite Site(string type) => Game.Instance.World.BuildingSites.Single(s => s.BuildingType == type);
+
+    /// <summary>Opens the ages' tech lists when they are closed, then clicks the tech.</summary>
+    static void ClickTech(string tech)
+    {
+        if (!Gui.Views.TechList.TechsVisible)
+        {
+            Click(AgeItem(TechItem(tech).Tech.Age).Toggle);
+        }
+        Click(TechItem(tech).Button);
+    }
 
     [Fact]
     public void TechsArePaidAndUnlockedAndTheLastOfAnAgeOpensTheNext()
@@ -49,12 +59,15 @@ public class ProgressionTests : GameTest
 
         Assert.True(Gui.Views.TechList.Visible);
         Assert.Equal(ResourceList<Age, Ages>.List.Length, Engine.FindAll<TechAgeItem>(false).Count());
-        Assert.Equal(Price(IncrementalCurrency.Taps, "30"), TechItem("Fire").PriceText.Target.text);
         Assert.False(AgeItem("Ancient").Toggle.interactable);
         // Bartering is affordable, but the age before its own is not complete.
         Assert.False(TechItem("Bartering").Button.interactable);
+        // A tech is out of reach while its age's list is closed.
+        Click(TechItem("Cloth").Button);
+        Assert.Equal(60, Amount(IncrementalCurrency.Food).Value);
         Click(AgeItem("Paleo").Toggle);
         Assert.True(AgeItem("Paleo").List.activeSelf);
+        Assert.Equal(Price(IncrementalCurrency.Taps, "30"), TechItem("Fire").PriceText.Target.text);
 
         Assert.Equal("3", output.text);
         Click(TechItem("Cloth").Button);
@@ -72,10 +85,12 @@ public class ProgressionTests : GameTest
         Assert.False(Game.Instance.World.Housing.GetHousing(ResourceList<Age, Ages>.List[0]).activeSelf);
         Assert.True(dino.FindRecursive("OutfitAncient").gameObject.activeSelf);
         Assert.True(AgeItem("Ancient").Toggle.interactable);
-        Assert.True(TechItem("Bartering").Button.interactable);
         Assert.True(SaveManager.Current.HasAchieved(Achievements.AchievementType.UnlockAncient));
         Click(AgeItem("Paleo").Toggle);
         Assert.False(AgeItem("Paleo").List.activeSelf);
+        // Opened again, the lists hold the new age's techs.
+        Click(AgeItem("Ancient").Toggle);
+        Assert.True(TechItem("Bartering").Button.interactable);
     }
 
     [Fact]
@@ -88,7 +103,7 @@ public class ProgressionTests : GameTest
         StartGame();
         Assert.Empty(Engine.FindAll<BuildingHUDExchange>(false));
 
-        Click(TechItem("Bartering").Button);
+        ClickTech("Bartering");
         Frames(2);
 
         Assert.Single(Engine.FindAll<BuildingHUDExchange>(false));
@@ -108,7 +123,7 @@ public class ProgressionTests : GameTest
         Build(save, "Workplace1");
         StartGame();
 
-        Click(TechItem("Money").Button);
+        ClickTech("Money");
         Frames(2);
 
         // 10 tools, 5 taps, 3 stone and a crystal are worth 160 + 5 + 12 + 512 dollars.
@@ -131,7 +146,7 @@ public class ProgressionTests : GameTest
         StartGame();
         Assert.False(Shown(Top.MoonButton));
 
-        Click(TechItem("Rockets").Button);
+        ClickTech("Rockets");
         Frames(2);
 
         Assert.True(SaveManager.Current.HasAchieved(Achievements.AchievementType.ReachTheMoon));
@@ -179,7 +194,7 @@ public class ProgressionTests : GameTest
         StartGame();
         Assert.False(Shown(Top.MarsButton));
 
-        Click(TechItem("Terraforming").Button);
+        ClickTech("Terraforming");
         Frames(2);
         Assert.True(State.MarsAvailable);
         Assert.True(Gui.Views.BuildingCreate.Visible);
@@ -226,6 +241,9 @@ public class ProgressionTests : GameTest
         Assert.True(Site("Workplace1").BuildingBehaviour == null);
         Assert.Empty(Game.Instance.World.Dinos);
         Assert.False(Top.Asteroid.activeSelf);
+        // With no asteroid, its button is out of reach.
+        Click(Top.AsteroidButton);
+        Assert.False(Gui.Views.AsteroidPrompt.Visible);
         Assert.True(SaveManager.Current.HasAchieved(Achievements.AchievementType.Prestige));
         Assert.Equal("x4.1", Top.FossilFuelText.Target.text);
         Tap(ScreenPoint(Vector3.zero));

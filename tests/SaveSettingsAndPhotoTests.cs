@@ -104,6 +104,8 @@ public class SaveSettingsAndPhotoTests : GameTest
         Click(Gui.Views.MainMenu.Settings.Button);
         Assert.True(settings.Visible);
         Assert.Equal(ScriptLocalization.Login, settings.GooglePlayText.text);
+        // Restoring purchases is offered on Apple's platforms only.
+        Assert.False(settings.RestorePurchases.gameObject.activeInHierarchy);
 
         Click(settings.Music);
         Click(settings.SFX);
@@ -128,6 +130,8 @@ public class SaveSettingsAndPhotoTests : GameTest
 
         Click(Secret.ResetButton);
         Assert.True(Engine.QuitRequested);
+        // The host ends its run as a device does after a quit: with no pause, so no save.
+        Program.Stop();
         StartAfterQuit();
 
         Assert.Equal(0, Taps(SaveManager.Current));

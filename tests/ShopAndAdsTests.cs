@@ -30,6 +30,8 @@ public class ShopAndAdsTests : GameTest
         Assert.True(Views.Shop.Visible);
         Assert.Equal(ShopItems.List.Select(i => i.Title), Views.Shop.GetComponentsInChildren<ShopPanelItem>(false).Select(i => i.Title.text));
         Assert.Equal("30", Shown(Views.Shop.HardCurrencyText));
+        Assert.Equal("20", Shown(ShopItem("Multiplier +3").Cost));
+        Assert.Equal("40 diamonds, 1 day time warp, Multiplier +12", Shown(Views.Shop.StarterPackDescription));
 
         Click(ShopItem("Multiplier +3").Button);
         Assert.Equal("10", Shown(Views.Shop.HardCurrencyText));
@@ -92,6 +94,8 @@ public class ShopAndAdsTests : GameTest
         Assert.Equal("+10", Shown(Views.HardCurrencyGifted.MessageText));
         Assert.Equal("10", Shown(Views.Shop.HardCurrencyText));
         Assert.False(Views.Shop.GiftSection.activeSelf);
+        Click(Views.Shop.OpenGiftButton);
+        Assert.Equal(10, Save.HardCurrency);
         Frames(40);
         Assert.False(Views.MainMenu.NewMarker.activeSelf);
 
@@ -110,11 +114,11 @@ public class ShopAndAdsTests : GameTest
         Click(Views.Shop.MoreHardCurrency);
         var items = Views.HardCurrencyStore.GetComponentsInChildren<HardCurrencyStoreItem>(false);
         Assert.Equal(new[] { "5元", "10元", "20元", "50元", "60元" }, items.Select(i => i.Price.text));
+        Assert.Equal(new[] { "55", "115", "240", "625", "1300" }, items.Select(i => Shown(i.Reward)));
+        Assert.Equal("0", Shown(Views.HardCurrencyStore.TotalText));
 
         Click(items[1].Button);
         Click(Views.Shop.StarterPackButton);
-        Click(Views.MainMenu.Settings.Button);
-        Click(Views.Settings.RestorePurchases);
         Assert.Contains("org.roid.hms.billing.HMSBillingManager.payHMS(diamonds115)", AndroidJavaObject.Calls);
         Assert.Contains("org.roid.hms.billing.HMSBillingManager.payHMS(staterpack)", AndroidJavaObject.Calls);
         Assert.Equal(0, Save.HardCurrency);
@@ -152,6 +156,7 @@ public class ShopAndAdsTests : GameTest
         Assert.InRange(Save.AdBoostEndTime, DateTime.Now.AddHours(4.99), DateTime.Now.AddHours(5));
         Frames(40);
         Assert.StartsWith("04:59:5", Shown(Views.MainMenu.AdBoostTimer));
+        Assert.StartsWith("04:59:5", Shown(Views.AdBoost.TimerText));
         double before = Taps;
         Tap(ScreenPoint(Vector3.zero));
         Assert.Equal(before + 2, Taps);
@@ -193,6 +198,9 @@ public class ShopAndAdsTests : GameTest
         Save.HardCurrency = 30;
         StartGame();
         Click(Views.MainMenu.AdBoost.Button);
+        Frames(40);
+        Assert.Equal("x4", Shown(Views.AdBoost.InAppText));
+        Assert.Equal("30", Shown(Views.AdBoost.InAppCost));
         Click(Views.AdBoost.InAppButton);
         Assert.Equal(0, Save.HardCurrency);
         Assert.Equal(4, Save.AdBoostMultiplier);

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -25,5 +26,25 @@ public class StartTests : GameTest
         Restart();
 
         Assert.Equal(2, Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount.Value);
+    }
+
+    [Fact]
+    public void TimeAwayIsCreditedAndTheOfferShowsItAndPaysItAgain()
+    {
+        SaveManager.Current.StartTutorialComplete = true;
+        SaveManager.Current.IncrementalState = new IncrementalState();
+        // Workplace1 pays 3 food every 3 seconds.
+        SaveManager.Current.IncrementalState.Buildings.Add(new Building { BuildingTypeName = "Workplace1", ImprovementLevel = 1 });
+        SaveManager.Current.LastIncrementalUpdate = DateTime.Now.AddHours(-1);
+        StartGame();
+        Frames(1);
+
+        var offer = Gui.Views.OfflineOffer;
+        Assert.True(offer.Visible);
+        Assert.Equal("1h 0m", Shown(offer.Time));
+        Assert.Equal(new[] { "<sprite name=\"Food\"> 3,600" }, offer.GetComponentsInChildren<TextSource>(false).Where(t => t != offer.Time).Select(Shown));
+        Click(offer.YesButton);
+        Assert.InRange(Game.Instance.Incremental.GetAmount(IncrementalCurrency.Food).Amount.Value, 7200, 7203);
+        Assert.True(Gui.Views.OfflineReward.Visible);
     }
 }

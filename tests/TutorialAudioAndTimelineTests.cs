@@ -40,6 +40,8 @@ public class TutorialAudioAndTimelineTests : GameTest
         StartTutorialPanel tutorial = Gui.Views.StartTutorial;
         Assert.True(tutorial.Visible);
         Assert.True(tutorial.TapTheWorld.activeSelf);
+        Frames(1);
+        Assert.Equal("Tap the world!", tutorial.TapTheWorldText.Target.text);
         Assert.False(tutorial.BuyFarm.Visible);
 
         TapWorld();

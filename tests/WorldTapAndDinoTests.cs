@@ -71,6 +71,7 @@ public class WorldTapAndDinoTests : GameTest
     {
         StartGame();
         var button = Gui.Views.BuildingStats.DinoUnlockButton;
+        Assert.False(button.Visible);
         TapPlanet(9);
         Assert.False(button.Visible);
 
@@ -149,6 +150,7 @@ public class WorldTapAndDinoTests : GameTest
         Frames(2);
 
         Assert.True(Gui.Views.DinoList.Visible);
+        Assert.Equal("<sprite name=\"Taps\">50", Shown(Gui.Views.DinoList.NewDinoPrice));
         var items = Gui.Views.DinoList.GetComponentsInChildren<DinoListItem>();
         Assert.Equal(AllDinos.Select(d => d.Name), items.Select(i => i.Dino.Name));
         Assert.Equal("x1", items[0].CountText.Target.text);
@@ -171,6 +173,7 @@ public class WorldTapAndDinoTests : GameTest
 
         Assert.Equal(6, Amount(IncrementalCurrency.Food).Value);
         Assert.Equal("6", hud.Total.Target.text);
+        Assert.Equal("+<sprite name=\"Food\">", Shown(hud.GenerationTimelineCurrency));
     }
 
     [Fact]
