@@ -20,7 +20,7 @@ public class AdTimewarpPanel : Panel
 			// Closing still stamps the timewarp time, so a declined offer waits the full interval
 			// before it reappears.
 			CloseButton.onClick.AddListener(() => {
-				SaveManager.Current.LastAdTimwarp = DateTime.UtcNow;
+				SaveManager.Current.LastAdTimwarp = DateTime.Now;
 				SaveManager.Save();
 				this.Hide();
 			});

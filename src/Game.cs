@@ -102,10 +102,25 @@ public class Game : SingletonMonoBehaviour<Game>
 
         if (!save.StartTutorialComplete)
         {
+            Gui.Views.StartTutorial.onTutorialDone += ScheduleFirstGiftAndRateUs;
             Gui.Views.StartTutorial.StartTutorial();
+        }
+        else
+        {
+            ScheduleFirstGiftAndRateUs();
         }
 
         NotificationsByTimeSlots.Setup();
+    }
+
+    /// <summary>
+    /// The first gift and the first rating ask come once the start tutorial is complete, also for
+    /// a save whose tutorial was complete before they were scheduled.
+    /// </summary>
+    static void ScheduleFirstGiftAndRateUs()
+    {
+        GiftManager.ScheduleFirstGift();
+        RateUsPanel.ScheduleFirstAsk();
     }
 
     /// <summary>

@@ -18,7 +18,6 @@ public static class GameServices
         {
             if (success)
             {
-                GooglePlayManager.Instance.SignedIn();
                 SingletonMonoBehaviour<AchievementManager>.Instance.ReportAllAchieved();
             }
 

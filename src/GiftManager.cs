@@ -1,8 +1,9 @@
 using System;
 
 /// <summary>
-/// The free gift of hard currency in the shop. A gift is due once SaveGame.NextGiftTime has come
-/// (a fresh save has none: MaxValue); claiming it schedules the next one a day later.
+/// The free gift of hard currency in the shop. A gift is due once SaveGame.NextGiftTime has come;
+/// the first is due once the start tutorial is complete, and claiming one schedules the next a day
+/// later.
 /// </summary>
 public static class GiftManager
 {
@@ -14,6 +15,17 @@ public static class GiftManager
         get
         {
             return DateTime.Now >= SaveManager.Current.NextGiftTime;
+        }
+    }
+
+    /// <summary>
+    /// Makes the first gift due now, for a save that has none scheduled yet (MaxValue).
+    /// </summary>
+    public static void ScheduleFirstGift()
+    {
+        if (SaveManager.Current.NextGiftTime == DateTime.MaxValue)
+        {
+            SaveManager.Current.NextGiftTime = DateTime.Now;
         }
     }
 

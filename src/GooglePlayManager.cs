@@ -2,14 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// The Google Play Games sign-in state shown in the settings. Signing in goes through
-/// GameServices.LoadGooglePlayServices.
+/// GameServices.LoadGooglePlayServices; Logout signs the player out of the game services.
 /// </summary>
 public class GooglePlayManager
 {
     static GooglePlayManager instance;
-
-    // Unity's Social API has no sign-out, so a logout is kept here until the next sign-in.
-    bool loggedOut;
 
     public static GooglePlayManager Instance
     {
@@ -25,17 +22,12 @@ public class GooglePlayManager
     {
         get
         {
-            return Social.localUser.authenticated && !loggedOut;
+            return Social.localUser.authenticated;
         }
     }
 
     public void Logout()
     {
-        loggedOut = true;
-    }
-
-    internal void SignedIn()
-    {
-        loggedOut = false;
+        Social.SignOut();
     }
 }

@@ -76,12 +76,10 @@ public class NotificationsByTimeSlots
                 foreach(Tech tech in Techs.List) {
                     if(tech.Age != unlockedAge.Name)
                         continue;
-                    foreach(TechState techState in incrementalState.TechStates) {
-                        if(!techState.Unlocked) {
-                            IncrementalAmount techAmount = incrementalState.GetPrice(tech.IncrementalUpgrade);
-                            int currencyIndex = (int)techAmount.Currency;
-                            techAmounts[currencyIndex] = new IncrementalAmount(techAmount.Currency, techAmounts[currencyIndex].Amount + techAmount.Amount);
-                        }
+                    if(!incrementalState.GetTechState(tech.Name).Unlocked) {
+                        IncrementalAmount techAmount = incrementalState.GetPrice(tech.IncrementalUpgrade);
+                        int currencyIndex = (int)techAmount.Currency;
+                        techAmounts[currencyIndex] = new IncrementalAmount(techAmount.Currency, techAmounts[currencyIndex].Amount + techAmount.Amount);
                     }
                 }
 

@@ -100,7 +100,7 @@ public class SaveManager
         bool withError;
         SaveGame saveGame = SaveGame.FromData(File.ReadAllBytes(SaveGamePathBak), out withError);
         if(!withError) {
-            File.Move(SaveGamePathBak, SaveGamePathBak + "2");
+            File.Move(SaveGamePathBak, SaveGamePathBak + "2", true);
             return saveGame;
         }
         return null;

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Application (UnityEngine core module).
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -21,10 +22,23 @@ namespace UnityEngine
             }
         }
 
+        // Each URL OpenURL was asked to open, in call order.
+        internal static List<string> OpenedURLs = new List<string>();
+
+        static Application()
+        {
+            Engine.Resetting += OpenedURLs.Clear;
+        }
+
         public static bool isPlaying { get { return true; } }
 
         // The bundle identifier (the Player Settings value); a placeholder one here.
         public static string identifier { get; internal set; } = "com.example.game";
+
+        public static void OpenURL(string url)
+        {
+            OpenedURLs.Add(url);
+        }
 
         public static void Quit()
         {

@@ -32,6 +32,13 @@ namespace UnityEngine
             get { return user; }
         }
 
+        // The platform's sign-out (Google Play Games' PlayGamesPlatform.SignOut; Unity's Social API
+        // has none): the local user is signed out until it authenticates again.
+        public static void SignOut()
+        {
+            user = new LocalUser();
+        }
+
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             if (user.authenticated)

@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Achievements;
+using I2.Loc;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+public class GiftRateUsAndSignOutTests : GameTest
+{
+    static GuiViews Views => Gui.Views;
+    static SaveGame Save => SaveManager.Current;
+    static IncrementalState Incremental => Game.Instance.Incremental;
+
+    static void Rich()
+    {
+        Incremental.Amounts = Incremental.Amounts.Select(a => new IncrementalAmount(a.Currency, 1e9)).ToList();
+    }
+
+    /// <summary>Plays the start tutorial of a fresh game through, rich enough to buy at each step.</summary>
+    static void PlayTheStartTutorial()
+    {
+        Rich();
+        for (int i = 0; i < 10 && Views.StartTutorial.TapTheWorld.activeSelf; i++)
+        {
+            TapPlanet(1);
+        }
+        BuyADinoAndClose();
+        Click(Game.Instance.World.BuildingSites[0].BuildButton.BuildButton);
+        Frames(2);
+        Click(Views.BuildingCreate.CloseButton);
+        Frames(60);
+        var workplace = Incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName("Workplace1"));
+        BuildingHUDStats hud = Views.BuildingStats.GetBuildingHud(workplace);
+        Click(hud.ImproveButton);
+        Click(hud.ImproveButton);
+        Frames(60);
+        Assert.True(Save.StartTutorialComplete);
+    }
+
+    static void BuyADinoAndClose()
+    {
+        Click(Views.BuildingStats.DinoUnlockButton.Button);
+        Click(Views.DinoUnlock.CloseButton);
+        Frames(60);
+    }
+
+    [Fact]
+    public void AfterTheStartTutorialTheGiftIsDueAndOpensOnce()
+    {
+        StartGame();
+        Frames(40);
+        Assert.False(Views.MainMenu.NewMarker.activeSelf);
+
+        PlayTheStartTutorial();
+        Frames(40);
+        Assert.True(Views.MainMenu.NewMarker.activeSelf);
+        Assert.True(Views.MainMenu.VisitShopForGiftTutorial.activeSelf);
+        Click(Views.MainMenu.Shop.Button);
+        Click(Views.Shop.OpenGiftButton);
+        Assert.Equal(10, Save.HardCurrency);
+
+        Restart();
+        Frames(40);
+        Assert.False(Views.MainMenu.NewMarker.activeSelf);
+        Click(Views.MainMenu.Shop.Button);
+        Assert.False(Views.Shop.GiftSection.activeSelf);
+    }
+
+    [Fact]
+    public void ASaveWhoseTutorialWasAlreadyDoneGetsItsFirstGiftOnLoad()
+    {
+        Save.StartTutorialComplete = true;
+        StartGame();
+        Frames(40);
+        Assert.True(Views.MainMenu.NewMarker.activeSelf);
+    }
+
+    [Fact]
+    public void TheFirstDinoAfterTheStartTutorialAsksForARatingAndRatingOpensTheStoreForGood()
+    {
+        StartGame();
+        PlayTheStartTutorial();
+        Assert.False(Views.RateUs.Visible);
+
+        BuyADinoAndClose();
+        Assert.True(Views.RateUs.Visible);
+        Click(Views.RateUs.RateButton);
+        Frames(60);
+        Assert.False(Views.RateUs.Visible);
+        Assert.Equal(new[] { "market://details?id=" + Application.identifier }, Application.OpenedURLs);
+
+        Restart();
+        Rich();
+        BuyADinoAndClose();
+        Assert.False(Views.RateUs.Visible);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void LaterOrTheBackKeyClosesTheRatingPromptAndAsksADayLater(bool backKey)
+    {
+        Save.StartTutorialComplete = true;
+        StartGame();
+        Rich();
+        BuyADinoAndClose();
+        Assert.True(Views.RateUs.Visible);
+
+        if (backKey)
+        {
+            Input.PressKey(KeyCode.Escape);
+            Frames(60);
+        }
+        else
+        {
+            Click(Views.RateUs.LaterButton);
+            Frames(60);
+        }
+        Assert.False(Views.RateUs.Visible);
+        Assert.False(Views.ConfirmExit.Visible);
+        Assert.Empty(Application.OpenedURLs);
+
+        Restart();
+        Assert.InRange(Save.NextRateUsTime, DateTime.Now.AddHours(23.9), DateTime.Now.AddHours(24));
+        Rich();
+        BuyADinoAndClose();
+        Assert.False(Views.RateUs.Visible);
+    }
+
+    [Fact]
+    public void AfterSigningOutNothingIsReportedUntilTheNextSignIn()
+    {
+        StartGame();
+        Click(Views.MainMenu.Settings.Button);
+        Click(Views.Settings.HiddenButton);
+        Click(Views.Settings.HiddenButton);
+        Assert.Equal(ScriptLocalization.Login, Views.Settings.GooglePlayText.text);
+        Click(Views.MainMenu.Settings.Button);
+
+        TapPlanet(15);
+        Click(Game.Instance.World.BuildingSites[0].BuildButton.BuildButton);
+        Frames(60);
+        Assert.True(Save.HasAchieved(AchievementType.BuildWorkplace1));
+        Assert.Empty(Social.Reports);
+
+        Click(Views.BuildingCreate.CloseButton);
+        Frames(60);
+        Click(Views.MainMenu.Settings.Button);
+        Click(Views.Settings.HiddenButton);
+        Assert.Equal(new[] { new KeyValuePair<string, double>("ACHIEVEMENT_ID_BUILD_WORKPLACE_1", 100) }, Social.Reports);
+    }
+
+    [Fact]
+    public void ADeclinedTimeWarpOfferWaitsTheIntervalInAZoneAheadOfUtc()
+    {
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Shanghai");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            Save.StartTutorialComplete = true;
+            StartGame();
+            Click(Views.TopBar.AdTimewarpButton);
+            Click(Views.AdTimewarp.CloseButton);
+            Click(Views.TopBar.AdTimewarpButton);
+            Frames(1);
+            Assert.False(Views.AdTimewarp.Visible);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+    }
+
+    [Fact]
+    public void LoadBackupRestoresAgainAtTheNextBackup()
+    {
+        StartGame();
+        Incremental.Click();
+        for (int i = 0; i < 2; i++)
+        {
+            Restart();
+            Incremental.Click(4);
+            Views.SecretSettings.Push();
+            Engine.Frame();
+            Click(Views.SecretSettings.LoadBackup);
+            Assert.True(Engine.QuitRequested);
+            StartAfterQuit();
+            Assert.Equal(1, Incremental.GetAmount(IncrementalCurrency.Taps).Amount.Value);
+        }
+    }
+
+    [Fact]
+    public void AFreshGameSchedulesNoNextAgeReminder()
+    {
+        StartGame();
+        Engine.SendApplicationFocus(false);
+        Assert.DoesNotContain(EtceteraAndroid.Scheduled.Values, n => n.subtitle == Incremental.NextAge().Notification);
+    }
+}
