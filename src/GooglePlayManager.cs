@@ -1,3 +1,4 @@
+using GooglePlayGames;
 using UnityEngine;
 
 /// <summary>
@@ -28,6 +29,6 @@ public class GooglePlayManager
 
     public void Logout()
     {
-        Social.SignOut();
+        PlayGamesPlatform.Instance.SignOut();
     }
 }

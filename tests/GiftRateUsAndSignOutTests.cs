@@ -13,9 +13,11 @@ public class GiftRateUsAndSignOutTests : GameTest
     static SaveGame Save => SaveManager.Current;
     static IncrementalState Incremental => Game.Instance.Incremental;
 
+    /// <summary>Plenty of every currency, then a tap, whose change the interface follows.</summary>
     static void Rich()
     {
         Incremental.Amounts = Incremental.Amounts.Select(a => new IncrementalAmount(a.Currency, 1e9)).ToList();
+        TapPlanet(1);
     }
 
     /// <summary>Plays the start tutorial of a fresh game through, rich enough to buy at each step.</summary>

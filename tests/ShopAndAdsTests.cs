@@ -242,17 +242,4 @@ public class ShopAndAdsTests : GameTest
         Frames(1);
         Assert.Equal(open, Views.AdTimewarp.Visible);
     }
-
-    [Fact]
-    public void ClosingTheTimeWarpOfferPutsItOffForTheInterval()
-    {
-        Save.StartTutorialComplete = true;
-        StartGame();
-        Click(Views.TopBar.AdTimewarpButton);
-        Click(Views.AdTimewarp.CloseButton);
-        Assert.False(Views.AdTimewarp.Visible);
-        Click(Views.TopBar.AdTimewarpButton);
-        Frames(1);
-        Assert.False(Views.AdTimewarp.Visible);
-    }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Social API facade (the platform's game services: sign-in, achievements).
+// Stand-in for Unity's Social API facade (the platform's game services: sign-in, achievements; sign-out for the Google Play Games stand-in).
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -32,9 +32,9 @@ namespace UnityEngine
             get { return user; }
         }
 
-        // The platform's sign-out (Google Play Games' PlayGamesPlatform.SignOut; Unity's Social API
-        // has none): the local user is signed out until it authenticates again.
-        public static void SignOut()
+        // Unity's Social API has no sign-out; the Google Play Games stand-in signs the local user out
+        // here, until it authenticates again.
+        internal static void SignOut()
         {
             user = new LocalUser();
         }
