@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -81,6 +82,12 @@ public abstract class GameTest : IDisposable
         {
             Tap(ScreenPoint(Vector3.zero));
         }
+    }
+
+    /// <summary>Plenty of every currency.</summary>
+    protected static void Rich()
+    {
+        Game.Instance.Incremental.Amounts = Game.Instance.Incremental.Amounts.Select(a => new IncrementalAmount(a.Currency, 1e9)).ToList();
     }
 
     /// <summary>What a text shows on the screen.</summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Achievements;
 using I2.Loc;
 using Prime31;
@@ -12,13 +11,6 @@ public class GiftRateUsAndSignOutTests : GameTest
     static GuiViews Views => Gui.Views;
     static SaveGame Save => SaveManager.Current;
     static IncrementalState Incremental => Game.Instance.Incremental;
-
-    /// <summary>Plenty of every currency, then a tap, whose change the interface follows.</summary>
-    static void Rich()
-    {
-        Incremental.Amounts = Incremental.Amounts.Select(a => new IncrementalAmount(a.Currency, 1e9)).ToList();
-        TapPlanet(1);
-    }
 
     /// <summary>Plays the start tutorial of a fresh game through, rich enough to buy at each step.</summary>
     static void PlayTheStartTutorial()
@@ -41,8 +33,10 @@ public class GiftRateUsAndSignOutTests : GameTest
         Assert.True(Save.StartTutorialComplete);
     }
 
+    /// <summary>A tap, whose change shows the dino button, then a dino bought and its panel closed.</summary>
     static void BuyADinoAndClose()
     {
+        TapPlanet(1);
         Click(Views.BuildingStats.DinoUnlockButton.Button);
         Click(Views.DinoUnlock.CloseButton);
         Frames(60);
@@ -174,24 +168,6 @@ public class GiftRateUsAndSignOutTests : GameTest
         {
             Environment.SetEnvironmentVariable("TZ", zone);
             TimeZoneInfo.ClearCachedData();
-        }
-    }
-
-    [Fact]
-    public void LoadBackupRestoresAgainAtTheNextBackup()
-    {
-        StartGame();
-        Incremental.Click();
-        for (int i = 0; i < 2; i++)
-        {
-            Restart();
-            Incremental.Click(4);
-            Views.SecretSettings.Push();
-            Engine.Frame();
-            Click(Views.SecretSettings.LoadBackup);
-            Assert.True(Engine.QuitRequested);
-            StartAfterQuit();
-            Assert.Equal(1, Incremental.GetAmount(IncrementalCurrency.Taps).Amount.Value);
         }
     }
 

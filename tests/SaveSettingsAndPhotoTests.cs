@@ -14,11 +14,6 @@ public class SaveSettingsAndPhotoTests : GameTest
 
     static double Taps(SaveGame save) => save.IncrementalState.GetAmount(IncrementalCurrency.Taps).Amount.Value;
 
-    static void Rich()
-    {
-        Incremental.Amounts = Incremental.Amounts.Select(a => new IncrementalAmount(a.Currency, 1e9)).ToList();
-    }
-
     // Nothing in the game opens the debug screen; a build that shows it pushes it.
     static void OpenSecretSettings()
     {
@@ -188,20 +183,24 @@ public class SaveSettingsAndPhotoTests : GameTest
     }
 
     [Fact]
-    public void SecretLoadBackupRestoresItOnceAndQuits()
+    public void SecretLoadBackupRestoresEachBackupOnceAndQuits()
     {
         StartGame();
         Incremental.Click();
-        Restart();
-        Incremental.Click(4);
-        OpenSecretSettings();
+        // The next start backs up again, and that backup restores too.
+        for (int i = 0; i < 2; i++)
+        {
+            Restart();
+            Incremental.Click(4);
+            OpenSecretSettings();
 
-        Click(Secret.LoadBackup);
-        Assert.True(Engine.QuitRequested);
-        Assert.False(File.Exists(SaveManager.SaveGamePathBak));
-        StartAfterQuit();
+            Click(Secret.LoadBackup);
+            Assert.True(Engine.QuitRequested);
+            Assert.False(File.Exists(SaveManager.SaveGamePathBak));
+            StartAfterQuit();
 
-        Assert.Equal(1, Taps(SaveManager.Current));
+            Assert.Equal(1, Taps(SaveManager.Current));
+        }
     }
 
     [Fact]
