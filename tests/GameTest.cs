@@ -17,6 +17,8 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string DataPath;
 
+    protected static IncrementalState State => Game.Instance.Incremental;
+
     protected GameTest()
     {
         DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -38,9 +40,7 @@ public abstract class GameTest : IDisposable
     {
         Engine.SendApplicationPause(true);
         Engine.Frame();
-        Engine.Reset();
-        ForgetSave();
-        StartGame();
+        StartAfterQuit();
     }
 
     protected static void Frames(int count)
@@ -84,10 +84,12 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    protected static BuildingSite Site(string type) => Game.Instance.World.BuildingSites.Single(s => s.BuildingType == type);
+
     /// <summary>Plenty of every currency.</summary>
     protected static void Rich()
     {
-        Game.Instance.Incremental.Amounts = Game.Instance.Incremental.Amounts.Select(a => new IncrementalAmount(a.Currency, 1e9)).ToList();
+        State.Amounts = State.Amounts.Select(a => new IncrementalAmount(a.Currency, 1e9)).ToList();
     }
 
     /// <summary>What a text shows on the screen.</summary>

@@ -10,7 +10,6 @@ public class GiftRateUsAndSignOutTests : GameTest
 {
     static GuiViews Views => Gui.Views;
     static SaveGame Save => SaveManager.Current;
-    static IncrementalState Incremental => Game.Instance.Incremental;
 
     /// <summary>Plays the start tutorial of a fresh game through, rich enough to buy at each step.</summary>
     static void PlayTheStartTutorial()
@@ -25,7 +24,7 @@ public class GiftRateUsAndSignOutTests : GameTest
         Frames(2);
         Click(Views.BuildingCreate.CloseButton);
         Frames(60);
-        var workplace = Incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName("Workplace1"));
+        var workplace = State.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName("Workplace1"));
         BuildingHUDStats hud = Views.BuildingStats.GetBuildingHud(workplace);
         Click(hud.ImproveButton);
         Click(hud.ImproveButton);
@@ -176,6 +175,6 @@ public class GiftRateUsAndSignOutTests : GameTest
     {
         StartGame();
         Engine.SendApplicationFocus(false);
-        Assert.DoesNotContain(EtceteraAndroid.Scheduled.Values, n => n.subtitle == Incremental.NextAge().Notification);
+        Assert.DoesNotContain(EtceteraAndroid.Scheduled.Values, n => n.subtitle == State.NextAge().Notification);
     }
 }

@@ -8,7 +8,6 @@ using Xunit;
 public class MissionAndAchievementTests : GameTest
 {
     static MissionsMenuPanel Missions => Gui.Views.MissionsMenu;
-    static IncrementalState State => Game.Instance.Incremental;
     static MilestoneManager Milestones => UnityEngine.Object.FindObjectOfType<MilestoneManager>();
     static IncrementalUpgrade Workplace1 => ResourceList<BuildingType, BuildingTypes>.ByName("Workplace1").IncrementalUpgrade;
 

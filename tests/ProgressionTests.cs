@@ -4,7 +4,6 @@ using Xunit;
 
 public class ProgressionTests : GameTest
 {
-    static IncrementalState State => Game.Instance.Incremental;
     static TopBarPanel Top => Gui.Views.TopBar;
     static BigNum Amount(IncrementalCurrency currency) => State.GetAmount(currency).Amount;
     static string Price(IncrementalCurrency currency, string amount) => "<sprite name=\"" + currency + "\">" + amount;
@@ -31,7 +30,16 @@ public class ProgressionTests : GameTest
     static void TravelTo(string world) => RunUntil(() => Game.Instance.Ready && Game.Instance.World.WorldName == world);
     static TechListItem TechItem(string tech) => Engine.FindAll<TechListItem>(true).Single(i => i.Tech.Name == tech);
     static TechAgeItem AgeItem(string age) => Engine.FindAll<TechAgeItem>(false).Single(i => i.Age.Name == age);
-    static BuildingSite Site(string type) => Game.Instance.World.BuildingSites.Single(s => s.BuildingType == type);
+
+    /// <summary>A saved game with the first workplace, started and played until a saucer comes.</summary>
+    Ufo StartUntilASaucerComes()
+    {
+        Build(Save(), "Workplace1");
+        StartGame();
+        Ufo ufo = null;
+        RunUntil(() => (ufo = Engine.FindAll<Ufo>(false).FirstOrDefault()) != null, 61 * 60);
+        return ufo;
+    }
 
     /// <summary>Opens the ages' tech lists when they are closed, then clicks the tech.</summary>
     static void ClickTech(string tech)
@@ -246,18 +254,14 @@ public class ProgressionTests : GameTest
         Assert.False(Gui.Views.AsteroidPrompt.Visible);
         Assert.True(SaveManager.Current.HasAchieved(Achievements.AchievementType.Prestige));
         Assert.Equal("x4.1", Top.FossilFuelText.Target.text);
-        Tap(ScreenPoint(Vector3.zero));
+        TapPlanet(1);
         Assert.Equal("4", Top.TapsText.Target.text);
     }
 
     [Fact]
     public void ATappedSaucerPaysTheIncomeOfARewardTimeAndShowsTheBonus()
     {
-        var save = Save();
-        Build(save, "Workplace1");
-        StartGame();
-        Ufo ufo = null;
-        RunUntil(() => (ufo = Engine.FindAll<Ufo>(false).FirstOrDefault()) != null, 61 * 60);
+        Ufo ufo = StartUntilASaucerComes();
         // Past its 2 s approach and right after a harvest, so the reward comes in the tap's frame alone.
         Engine.Run(2.1f);
         BigNum food = Amount(IncrementalCurrency.Food);
@@ -277,11 +281,7 @@ public class ProgressionTests : GameTest
     [Fact]
     public void AnUntouchedSaucerFliesAwayAndIsDestroyed()
     {
-        var save = Save();
-        Build(save, "Workplace1");
-        StartGame();
-        Ufo ufo = null;
-        RunUntil(() => (ufo = Engine.FindAll<Ufo>(false).FirstOrDefault()) != null, 61 * 60);
+        Ufo ufo = StartUntilASaucerComes();
 
         RunUntil(() => ufo == null, 23 * 60);
 

@@ -9,7 +9,6 @@ using Xunit;
 
 public class SaveSettingsAndPhotoTests : GameTest
 {
-    static IncrementalState Incremental => Game.Instance.Incremental;
     static SecretSettingsPanel Secret => Gui.Views.SecretSettings;
 
     static double Taps(SaveGame save) => save.IncrementalState.GetAmount(IncrementalCurrency.Taps).Amount.Value;
@@ -29,30 +28,30 @@ public class SaveSettingsAndPhotoTests : GameTest
         var workplace = ResourceList<BuildingType, BuildingTypes>.ByName("Workplace1");
         for (int i = 0; i < 3; i++)
         {
-            Incremental.Buy(workplace.IncrementalUpgrade);
+            State.Buy(workplace.IncrementalUpgrade);
         }
         Game.Instance.BuyDino();
-        Incremental.Buy(ResourceList<Tech, Techs>.ByName("Cloth").IncrementalUpgrade);
-        Incremental.Unlock(new IncrementalUpgrade { Type = IncrementalUpgradeType.Generic, Name = IncrementalState.MOON_STATE_NAME });
+        State.Buy(ResourceList<Tech, Techs>.ByName("Cloth").IncrementalUpgrade);
+        State.Unlock(new IncrementalUpgrade { Type = IncrementalUpgradeType.Generic, Name = IncrementalState.MOON_STATE_NAME });
         MissionsManager.Inst.MissionEvent(MissionData.MissionType.SharePhoto);
         SaveGame save = SaveManager.Current;
         save.SetAchievement((Achievements.AchievementType)3, true);
         save.HoldTutorialComplete = true;
         save.HardCurrency = 7;
         save.AdBoostEndTime = new DateTime(2040, 1, 2, 3, 4, 5);
-        var before = (Amounts: Incremental.Amounts.Select(a => a.Amount.Value).ToList(), Dino: Incremental.DinoStates[0],
-            Tech: Incremental.GetTechState("Cloth").Multiplier.Value, save.PlayTime);
+        var before = (Amounts: State.Amounts.Select(a => a.Amount.Value).ToList(), Dino: State.DinoStates[0],
+            Tech: State.GetTechState("Cloth").Multiplier.Value, save.PlayTime);
 
         Restart();
 
         save = SaveManager.Current;
-        Assert.Equal(before.Amounts, Incremental.Amounts.Select(a => a.Amount.Value));
-        Assert.Equal(3, Incremental.GetBuildingOfType(workplace).ImprovementLevel);
+        Assert.Equal(before.Amounts, State.Amounts.Select(a => a.Amount.Value));
+        Assert.Equal(3, State.GetBuildingOfType(workplace).ImprovementLevel);
         Assert.NotNull(Game.Instance.World.BuildingSites.First(s => s.BuildingType == "Workplace1").BuildingBehaviour);
         Assert.Equal(before.Dino.Name, Game.Instance.World.Dinos.Single().Dino.Name);
-        Assert.Equal(before.Dino.Multipliers.Select(m => (m.TargetName, m.Value.Value)), Incremental.DinoStates[0].Multipliers.Select(m => (m.TargetName, m.Value.Value)));
-        Assert.Equal(before.Tech, Incremental.GetTechState("Cloth").Multiplier.Value);
-        Assert.True(Incremental.IsGenericUnlocked(IncrementalState.MOON_STATE_NAME));
+        Assert.Equal(before.Dino.Multipliers.Select(m => (m.TargetName, m.Value.Value)), State.DinoStates[0].Multipliers.Select(m => (m.TargetName, m.Value.Value)));
+        Assert.Equal(before.Tech, State.GetTechState("Cloth").Multiplier.Value);
+        Assert.True(State.IsGenericUnlocked(IncrementalState.MOON_STATE_NAME));
         Assert.Equal(1, save.MissionData.missionAmounts[MissionData.MissionType.SharePhoto]);
         Assert.True(save.HasAchieved((Achievements.AchievementType)3) && save.HoldTutorialComplete);
         Assert.Equal(7, save.HardCurrency);
@@ -64,7 +63,7 @@ public class SaveSettingsAndPhotoTests : GameTest
     public void AMainFileThatDoesNotParseFallsBackToTheSecondCopyAndIsNotBackedUp()
     {
         StartGame();
-        Incremental.Click(2);
+        State.Click(2);
         Game.Instance.SaveIncremental();
         Assert.Equal(File.ReadAllBytes(SaveManager.SaveGamePath2), File.ReadAllBytes(SaveManager.SaveGamePath));
 
@@ -80,9 +79,9 @@ public class SaveSettingsAndPhotoTests : GameTest
     public void TheBackupIsTheFirstGoodMainFileAndIsCopiedOnlyOnce()
     {
         StartGame();
-        Incremental.Click();
+        State.Click();
         Restart();
-        Incremental.Click();
+        State.Click();
         Restart();
 
         Assert.Equal(2, Taps(SaveManager.Current));
@@ -117,7 +116,7 @@ public class SaveSettingsAndPhotoTests : GameTest
     public void SecretResetClearsTheGameButKeepsThePlayTimeAndQuits()
     {
         StartGame();
-        Incremental.Click(5);
+        State.Click(5);
         Frames(120);
         OpenSecretSettings();
         Assert.False(Secret.LoadBackup.interactable);
@@ -146,7 +145,7 @@ public class SaveSettingsAndPhotoTests : GameTest
         StartAfterQuit();
 
         Assert.True(SaveManager.Current.StartTutorialComplete);
-        Assert.NotEmpty(Incremental.Buildings);
+        Assert.NotEmpty(State.Buildings);
         Assert.True(SaveManager.Current.PlayTime >= playTime);
     }
 
@@ -186,12 +185,12 @@ public class SaveSettingsAndPhotoTests : GameTest
     public void SecretLoadBackupRestoresEachBackupOnceAndQuits()
     {
         StartGame();
-        Incremental.Click();
+        State.Click();
         // The next start backs up again, and that backup restores too.
         for (int i = 0; i < 2; i++)
         {
             Restart();
-            Incremental.Click(4);
+            State.Click(4);
             OpenSecretSettings();
 
             Click(Secret.LoadBackup);
@@ -213,7 +212,7 @@ public class SaveSettingsAndPhotoTests : GameTest
         Engine.SendApplicationFocus(false);
         var ids = EtceteraAndroid.Scheduled.Keys.ToList();
         var scheduled = EtceteraAndroid.Scheduled.Values.ToList();
-        Assert.Equal(new[] { ScriptLocalization.NotificationAdBoostEnd, Incremental.NextAge().Notification }, scheduled.Take(2).Select(n => n.subtitle));
+        Assert.Equal(new[] { ScriptLocalization.NotificationAdBoostEnd, State.NextAge().Notification }, scheduled.Take(2).Select(n => n.subtitle));
         Assert.Contains(ResourceList<BuildingType, BuildingTypes>.List, t => t.Notification == scheduled[2].subtitle);
         Assert.Equal(new[] { -1, ids[0], ids[1] }, scheduled.Select(n => n.cancelsNotificationId));
 
@@ -284,7 +283,7 @@ public class SaveSettingsAndPhotoTests : GameTest
         StartAfterQuit();
 
         Assert.Equal(diamonds, SaveManager.Current.HardCurrency);
-        Assert.Equal(prestige, Incremental.PrestigePoints.Value);
+        Assert.Equal(prestige, State.PrestigePoints.Value);
     }
 
     [Fact]

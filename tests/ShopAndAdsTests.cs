@@ -7,7 +7,7 @@ public class ShopAndAdsTests : GameTest
 {
     static GuiViews Views => Gui.Views;
     static SaveGame Save => SaveManager.Current;
-    static double Taps => Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount.Value;
+    static double Taps => State.GetAmount(IncrementalCurrency.Taps).Amount.Value;
 
     /// <summary>Starts a game whose save holds these diamonds and one dino (one auto tap a second).</summary>
     void StartWithADino(int diamonds = 0, bool tutorialDone = false)
@@ -15,7 +15,7 @@ public class ShopAndAdsTests : GameTest
         Save.HardCurrency = diamonds;
         Save.StartTutorialComplete = tutorialDone;
         StartGame();
-        Game.Instance.Incremental.Unlock(ResourceList<Dino, Dinos>.List[0].IncrementalUpgrade);
+        State.Unlock(ResourceList<Dino, Dinos>.List[0].IncrementalUpgrade);
         Frames(1);
     }
 
@@ -38,7 +38,7 @@ public class ShopAndAdsTests : GameTest
         Assert.True(Views.Shop.Multiplier.gameObject.activeSelf);
         Assert.Equal("x3", Shown(Views.Shop.Multiplier));
         double before = Taps;
-        Tap(ScreenPoint(Vector3.zero));
+        TapPlanet(1);
         Assert.Equal(before + 3, Taps);
 
         before = Taps;
@@ -158,7 +158,7 @@ public class ShopAndAdsTests : GameTest
         Assert.StartsWith("04:59:5", Shown(Views.MainMenu.AdBoostTimer));
         Assert.StartsWith("04:59:5", Shown(Views.AdBoost.TimerText));
         double before = Taps;
-        Tap(ScreenPoint(Vector3.zero));
+        TapPlanet(1);
         Assert.Equal(before + 2, Taps);
 
         Restart();

@@ -14,18 +14,18 @@ public class StartTests : GameTest
         Assert.Equal(earthTypes, Game.Instance.World.BuildingSites.Select(s => s.BuildingType));
         Assert.NotNull(Gui.Views.TopBar);
         Assert.True(Gui.Views.TopBar.Visible);
-        Assert.Equal(0, Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount.Value);
+        Assert.Equal(0, State.GetAmount(IncrementalCurrency.Taps).Amount.Value);
     }
 
     [Fact]
     public void ASecondStartLoadsWhatTheFirstSaved()
     {
         StartGame();
-        Game.Instance.Incremental.Click();
-        Game.Instance.Incremental.Click();
+        State.Click();
+        State.Click();
         Restart();
 
-        Assert.Equal(2, Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount.Value);
+        Assert.Equal(2, State.GetAmount(IncrementalCurrency.Taps).Amount.Value);
     }
 
     [Fact]
@@ -44,7 +44,7 @@ public class StartTests : GameTest
         Assert.Equal("1h 0m", Shown(offer.Time));
         Assert.Equal(new[] { "<sprite name=\"Food\"> 3,600" }, offer.GetComponentsInChildren<TextSource>(false).Where(t => t != offer.Time).Select(Shown));
         Click(offer.YesButton);
-        Assert.InRange(Game.Instance.Incremental.GetAmount(IncrementalCurrency.Food).Amount.Value, 7200, 7203);
+        Assert.InRange(State.GetAmount(IncrementalCurrency.Food).Amount.Value, 7200, 7203);
         Assert.True(Gui.Views.OfflineReward.Visible);
     }
 }

@@ -9,16 +9,11 @@ using Xunit;
 
 public class TutorialAudioAndTimelineTests : GameTest
 {
-    static void TapWorld()
-    {
-        Tap(ScreenPoint(Game.Instance.World.transform.position));
-    }
-
     static void TapWorldUntil(Func<bool> done)
     {
         for (int i = 0; i < 2000 && !done(); i++)
         {
-            TapWorld();
+            TapPlanet(1);
         }
         Assert.True(done(), "tapping never got there");
     }
@@ -30,7 +25,7 @@ public class TutorialAudioAndTimelineTests : GameTest
 
     static Building Workplace1()
     {
-        return Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName("Workplace1"));
+        return State.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName("Workplace1"));
     }
 
     [Fact]
@@ -44,7 +39,7 @@ public class TutorialAudioAndTimelineTests : GameTest
         Assert.Equal("Tap the world!", tutorial.TapTheWorldText.Target.text);
         Assert.False(tutorial.BuyFarm.Visible);
 
-        TapWorld();
+        TapPlanet(1);
         RunUntil(() => tutorial.TapTheWorldText.Target.text == "Tap the world again!", 3);
         TapWorldUntil(() => !tutorial.TapTheWorld.activeSelf);
         Click(Gui.Views.BuildingStats.DinoUnlockButton.Button);
@@ -138,8 +133,8 @@ public class TutorialAudioAndTimelineTests : GameTest
         BuildingHUDStats hud = Gui.Views.BuildingStats.GetBuildingHud(Workplace1());
         Assert.False(hud.HoldTutorial.activeSelf);
 
-        Game.Instance.Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, new BigNum(1e6)));
-        TapWorld();
+        State.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, new BigNum(1e6)));
+        TapPlanet(1);
         for (int i = 0; i < 9; i++)
         {
             Click(hud.ImproveButton);
@@ -175,7 +170,7 @@ public class TutorialAudioAndTimelineTests : GameTest
 
         TechAgeItem paleo = Array.Find(Gui.Views.TechList.GetComponentsInChildren<TechAgeItem>(), item => item.Age.Name == "Paleo");
         Assert.False(paleo.NewTechTutorial.activeSelf);
-        TapWorldUntil(() => Game.Instance.Incremental.CanBuy(ResourceList<Dino, Dinos>.List[0].IncrementalUpgrade));
+        TapWorldUntil(() => State.CanBuy(ResourceList<Dino, Dinos>.List[0].IncrementalUpgrade));
         Click(Gui.Views.BuildingStats.DinoUnlockButton.Button);
         Click(Gui.Views.DinoUnlock.CloseButton);
         TapWorldUntil(() => paleo.NewTechTutorial.activeSelf);
@@ -200,7 +195,7 @@ public class TutorialAudioAndTimelineTests : GameTest
 
         // With an extra condition the Ancient song comes in once Cloth is bought (another job's), and the Paleo one fades out.
         music.extraConditions = new[] { new Music.ExtraCondition { age = "Ancient", targetType = IncrementalUpgradeType.Tech, targetName = "Cloth" } };
-        Game.Instance.Incremental.Unlock(new IncrementalUpgrade { Type = IncrementalUpgradeType.Tech, Name = "Cloth" });
+        State.Unlock(new IncrementalUpgrade { Type = IncrementalUpgradeType.Tech, Name = "Cloth" });
         Frames(10);
         Assert.True(ancient.isPlaying);
         Assert.InRange(paleo.volume, 0.01f, 0.99f);

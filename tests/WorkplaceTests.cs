@@ -7,11 +7,9 @@ using Xunit;
 public class WorkplaceTests : GameTest
 {
     static readonly string[] NoTechs = { };
-    static IncrementalState State => Game.Instance.Incremental;
     static double Amount(IncrementalCurrency currency) => State.GetAmount(currency).Amount.Value;
     static string Price(IncrementalCurrency currency, int amount) => GuiHelper.CurrencySprite(currency) + amount;
     static BuildingHUDStats Hud(string type) => Gui.Views.BuildingStats.GetBuildingHud(State.GetBuildingOfType(BuildingTypes.ByName(type)));
-    static BuildingSite Site(string type) => Game.Instance.World.BuildingSites.Single(s => s.BuildingType == type);
     static bool[] Stages(string type)
     {
         Transform stages = Site(type).BuildingBehaviour.BuildingIterationsParent;
@@ -56,12 +54,9 @@ public class WorkplaceTests : GameTest
         BuildingHUDNew build = Site("Workplace1").BuildButton;
         Assert.Equal("BERRY FIELD", Shown(build.BuildTitle));
         Assert.Equal(Price(IncrementalCurrency.Taps, 15), Shown(build.BuildCost));
-        for (int i = 0; i < 14; i++)
-        {
-            Tap(ScreenPoint(Vector3.zero));
-        }
+        TapPlanet(14);
         Assert.False(build.BuildButton.interactable);
-        Tap(ScreenPoint(Vector3.zero));
+        TapPlanet(1);
         Assert.True(build.BuildButton.interactable);
 
         Click(build.BuildButton);
@@ -206,7 +201,7 @@ public class WorkplaceTests : GameTest
     {
         StartWith(new[] { "Bartering" }, new[] { ("Workplace1", 1), ("Workplace2", 1) }, (IncrementalCurrency.Wood, 1));
         var exchange = Engine.FindAll<BuildingHUDExchange>(false).Single();
-        Tap(ScreenPoint(Vector3.zero));
+        TapPlanet(1);
         Assert.True(exchange.Button.interactable);
 
         Click(exchange.Button);

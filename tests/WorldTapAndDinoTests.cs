@@ -7,7 +7,6 @@ using Xunit;
 
 public class WorldTapAndDinoTests : GameTest
 {
-    static IncrementalState State => Game.Instance.Incremental;
     static BigNum Amount(IncrementalCurrency currency) => State.GetAmount(currency).Amount;
     static Vector2 Planet => ScreenPoint(Vector3.zero);
     static Dino[] AllDinos => ResourceList<Dino, Dinos>.List;
