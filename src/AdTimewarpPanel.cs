@@ -68,7 +68,7 @@ public class AdTimewarpPanel : Panel
 		// boosted rate.
 		OfflineProgress result = Game.Instance.UpdateOfflineTime(offline, adBoostSeconds);
 
-		SaveManager.Current.LastAdTimwarp = DateTime.UtcNow;
+		SaveManager.Current.LastAdTimwarp = DateTime.Now;
 		// Pulls the boost end back by the granted time, since it was already consumed, and the
 		// check keeps the subtraction from going below DateTime.MinValue.
 		if (SaveManager.Current.AdBoostEndTime > DateTime.MinValue + offline)

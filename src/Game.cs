@@ -90,6 +90,7 @@ public class Game : SingletonMonoBehaviour<Game>
         yield return SingletonMonoBehaviour<SceneLoader>.Instance.LoadSceneUnique(SceneLoader.Context.Game, save.CurrentWorld, WorldLoaded).WaitUntilDone();
         SpawnWorld();
         Gui.Views.BuildingStats.Generate();
+        Incremental.OnChange?.Invoke();
 
         for (int i = 0; i < progress.Diff.Count; i++)
         {

@@ -113,27 +113,18 @@ public class Gui : SingletonMonoBehaviour<Gui>
     }
 
     /// <summary>
-    /// The Android back key: the topmost open panel that handles it gets OnBackButton, pushed
-    /// panels first (last pushed first), then the other panels from the last in the hierarchy;
-    /// with none, the exit confirmation opens.
+    /// The Android back key: the topmost open panel that handles it gets OnBackButton, from the
+    /// last in the hierarchy; where that is a pushed panel, the last pushed that handles it gets it
+    /// instead. With none, the exit confirmation opens.
     /// </summary>
     void BackButton()
     {
-        for (int i = panels.Count - 1; i >= 0; i--)
-        {
-            if (TakesBackButton(panels[i]))
-            {
-                panels[i].OnBackButton();
-                return;
-            }
-        }
-
         List<Panel> all = Views.All;
         for (int i = all.Count - 1; i >= 0; i--)
         {
             if (TakesBackButton(all[i]))
             {
-                all[i].OnBackButton();
+                (panels.Contains(all[i]) ? panels.FindLast(TakesBackButton) : all[i]).OnBackButton();
                 return;
             }
         }

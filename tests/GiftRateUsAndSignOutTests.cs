@@ -97,9 +97,10 @@ public class GiftRateUsAndSignOutTests : GameTest
     [InlineData(true)]
     public void LaterOrTheBackKeyClosesTheRatingPromptAndAsksADayLater(bool backKey)
     {
-        Save.StartTutorialComplete = true;
+        // The tutorial's end pushes the tech list; the prompt shown over its open lists is on top.
         StartGame();
-        Rich();
+        PlayTheStartTutorial();
+        Click(Views.TechList.GetComponentsInChildren<TechAgeItem>()[0].Toggle);
         BuyADinoAndClose();
         Assert.True(Views.RateUs.Visible);
 
@@ -114,6 +115,7 @@ public class GiftRateUsAndSignOutTests : GameTest
             Frames(60);
         }
         Assert.False(Views.RateUs.Visible);
+        Assert.True(Views.TechList.TechsVisible);
         Assert.False(Views.ConfirmExit.Visible);
         Assert.Empty(Application.OpenedURLs);
 
@@ -147,8 +149,10 @@ public class GiftRateUsAndSignOutTests : GameTest
         Assert.Equal(new[] { new KeyValuePair<string, double>("ACHIEVEMENT_ID_BUILD_WORKPLACE_1", 100) }, Social.Reports);
     }
 
-    [Fact]
-    public void ADeclinedTimeWarpOfferWaitsTheIntervalInAZoneAheadOfUtc()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ADeclinedOrTakenTimeWarpOfferWaitsTheIntervalInAZoneAheadOfUtc(bool take)
     {
         string zone = Environment.GetEnvironmentVariable("TZ");
         Environment.SetEnvironmentVariable("TZ", "Asia/Shanghai");
@@ -158,7 +162,9 @@ public class GiftRateUsAndSignOutTests : GameTest
             Save.StartTutorialComplete = true;
             StartGame();
             Click(Views.TopBar.AdTimewarpButton);
-            Click(Views.AdTimewarp.CloseButton);
+            Click(take ? Views.AdTimewarp.AdButton : Views.AdTimewarp.CloseButton);
+            // Quit at once: the offer's stamp is the one in the save.
+            StartAfterQuit();
             Click(Views.TopBar.AdTimewarpButton);
             Frames(1);
             Assert.False(Views.AdTimewarp.Visible);

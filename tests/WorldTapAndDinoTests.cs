@@ -100,6 +100,15 @@ public class WorldTapAndDinoTests : GameTest
     }
 
     [Fact]
+    public void AfterAStartTheDinoButtonShowsAtOnceWhenADinoIsAffordable()
+    {
+        StartGame();
+        TapPlanet(10);
+        Restart();
+        Assert.True(Gui.Views.BuildingStats.DinoUnlockButton.Visible);
+    }
+
+    [Fact]
     public void ADinoClickWithTooFewTapsBuysNothing()
     {
         StartGame();
