@@ -20,9 +20,8 @@ public class AppsFlyerIntegration : MonoBehaviour {
         var eventName = "af_purchase";
         var eventValues = new Dictionary<string, string>();
         eventValues.Add("af_content_id", args.purchasedProduct.definition.id);
-        // decimal.ToString uses the current culture, so the decimal separator can differ between
-        // devices.
-        eventValues.Add("af_revenue", args.purchasedProduct.metadata.localizedPrice.ToString());
+        // The invariant culture keeps the decimal point whatever the device's locale.
+        eventValues.Add("af_revenue", args.purchasedProduct.metadata.localizedPrice.ToString(System.Globalization.CultureInfo.InvariantCulture));
         eventValues.Add("af_currency", args.purchasedProduct.metadata.isoCurrencyCode);
         eventValues.Add("af_quantity", "1");
 

@@ -45,7 +45,9 @@ public class BuildingSite : MonoBehaviour
             DestroyImmediate(Content.GetChild(0).gameObject);
         }
 
-        if (BuildingBehaviour != null)
+        // The previous model is gone by now (cleared from Content here or by Clear), so the
+        // reference is tested as a plain one: its StatsPivot still stands on the site.
+        if (!ReferenceEquals(BuildingBehaviour, null))
         {
             Destroy(BuildingBehaviour.StatsPivot.gameObject);
         }

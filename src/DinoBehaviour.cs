@@ -125,9 +125,9 @@ public class DinoBehaviour : MonoBehaviour {
                 }
             }
             yield return new WaitForSeconds(Random.Range(MinIdleTime, MaxIdleTime));
-            // Waits until the animator is back in "idle", so a timeout trigger plays out before
-            // the next walk.
-            while (!Animator.GetCurrentAnimatorStateInfo(0).IsName("idle")) {
+            // Waits until the animator, if any, is back in "idle", so a timeout trigger plays out
+            // before the next walk.
+            while (Animator && !Animator.GetCurrentAnimatorStateInfo(0).IsName("idle")) {
                 yield return null;
             }
         }
@@ -207,8 +207,9 @@ public class DinoBehaviour : MonoBehaviour {
 
         var dinoWear = ChooseClothes(Clothes, age, worldName);
 
-        var opt = UnityEngine.Random.Range(0, dinoWear.Options.Length);
-        if (dinoWear.Options[opt] != null) {
+        // With no outfit for the age, it is reported as missing clothes like an empty option.
+        var opt = dinoWear == null ? 0 : UnityEngine.Random.Range(0, dinoWear.Options.Length);
+        if (dinoWear != null && dinoWear.Options[opt] != null) {
             var animator = dinoWear.Options[opt].GetComponent<Animator>();
             animator.gameObject.SetActive(true);
             if (animator != Animator) {
@@ -230,7 +231,7 @@ public class DinoBehaviour : MonoBehaviour {
             Animator = animator;
         }
         else {
-            Debug.LogError("No clothes found for " + age + " and " + world.World.Name);
+            Debug.LogError("No clothes found for " + age + " and " + worldName);
         }
 
         // Counts as a tap, so walking pauses for TapTimeout after a swap.

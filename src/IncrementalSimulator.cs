@@ -336,7 +336,8 @@ public class IncrementalSimulator
     }
     else if (type == IncrementalUpgradeType.Building)
     {
-      return incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(name)).ImprovementLevel > 0;
+      // A building not bought yet has no state, and does not meet the requirement.
+      return incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(name))?.ImprovementLevel > 0;
     }
     else if (type == IncrementalUpgradeType.Generic)
     {

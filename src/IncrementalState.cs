@@ -30,7 +30,7 @@ public class IncrementalState : Pomelo.Serialization.IKeyBasedSerializable {
 			if (m_MoonState == null) {
 				m_MoonState = GetGenericState(MOON_STATE_NAME);
 			}
-			return m_MarsState;
+			return m_MoonState;
 		}
 	}
 	public const string MARS_STATE_NAME = "MarsPortal";
@@ -499,8 +499,10 @@ public class IncrementalState : Pomelo.Serialization.IKeyBasedSerializable {
 			Debug.LogError("Tried to prestige when not possible");
 			return;
 		}
-		DinoAnalytics.RegisterResetEvent((float) PrestigePointsGenerated.Value);
-		PrestigePoints += PrestigePointsGenerated;
+		// Taken before the reset, which leaves no income to compute it from.
+		BigNum generated = PrestigePointsGenerated;
+		DinoAnalytics.RegisterResetEvent((float) generated.Value);
+		PrestigePoints += generated;
 		// A reset wipes all progress and currencies but keeps the total prestige points, which
 		// raise the multiplier from then on.
 		DinoStates.Clear();
@@ -518,7 +520,7 @@ public class IncrementalState : Pomelo.Serialization.IKeyBasedSerializable {
 		
 		OnChange?.Invoke();
 
-		EventRecorder.AddPrestigeEvent(MultiplierForPrestigePoints(PrestigePointsGenerated));
+		EventRecorder.AddPrestigeEvent(MultiplierForPrestigePoints(generated));
 	}
 
 	public void Update(double seconds, double adBoostSeconds = 0) {

@@ -19,10 +19,13 @@ public class MilestoneDef
     {
         get
         {
-            // Only TapTarget reads a saved counter here; every other type reports 0 progress.
+            // Every type reads the saved counter that ReportProgress adds to for the current trophy.
             switch (Type)
             {
                 case MilestoneType.TapTarget:
+                case MilestoneType.DinoCapacity:
+                case MilestoneType.Jobs:
+                case MilestoneType.Dinos:
                     return SaveManager.Current.CurrentMilestoneCount;
             }
 

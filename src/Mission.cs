@@ -69,6 +69,11 @@ public class Mission
 
             Gui.Views.HardCurrencyGifted.Push(rewardAmount);
         }
+        else if(rewardType == RewardType.SoftCurrency)
+        {
+            SingletonMonoBehaviour<Game>.Instance.Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, rewardAmount));
+            SingletonMonoBehaviour<Game>.Instance.SaveIncremental();
+        }
         else if(rewardType == RewardType.Time)
         {
             // tw is the ad-boost time still remaining, in seconds, or 0 when no boost runs. For

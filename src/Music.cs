@@ -24,10 +24,10 @@ public class Music : MonoBehaviour
     private void Update() {
 
         int baseSongIndex = 0;
-        // Advances while the next age is unlocked and stops at the first locked one; age 0's song
-        // is the fallback.
+        // Advances while the next age is unlocked and stops at the first locked one or the last
+        // track; age 0's song is the fallback.
         for (;baseSongIndex + 1 < ResourceList<Age, Ages>.List.Length 
-                && baseSongIndex < BaseMusicByAge.Length; baseSongIndex++) {
+                && baseSongIndex + 1 < BaseMusicByAge.Length; baseSongIndex++) {
             var age = ResourceList<Age, Ages>.List[baseSongIndex + 1];
             if (!Unlocked(age)) {
                 break;

@@ -7,6 +7,7 @@ public class OfflineRewardPanel : Panel
 
     public override void Start()
     {
+        base.Start();
         OkButton.onClick.AddListener(Hide);
     }
 

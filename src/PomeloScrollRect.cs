@@ -53,7 +53,7 @@ public class PomeloScrollRect : ScrollRect
 
 	private System.Collections.IEnumerator SnapCoroutine()
 	{
-		while (base.velocity.x > SnapVelocityThreshold)
+		while (Mathf.Abs(base.velocity.x) > SnapVelocityThreshold)
 		{
 			yield return null;
 		}

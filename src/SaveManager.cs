@@ -129,13 +129,15 @@ public class SaveManager
     }
 
     /// <summary>
-    /// Writes the second copy first and then copies it over the main file, so the main file is
-    /// never the one that gets partly written.
+    /// Writes the second copy first and then, once it is whole, copies it over the main file, so
+    /// the main file is never the one that gets partly written.
     /// </summary>
     public static void SaveLocal(byte[] data){
         FileStream fileStream = new FileStream(SaveGamePath2, FileMode.Create, FileAccess.Write);
         try {
             fileStream.Write(data, 0, data.Length);
+            fileStream.Close();
+            File.Copy(SaveGamePath2, SaveGamePath, true);
         }
         catch(System.IO.IOException) {
             if(OnSaveError != null)
@@ -143,7 +145,6 @@ public class SaveManager
         }
         finally {
             fileStream.Close();
-            File.Copy(SaveGamePath2, SaveGamePath, true);
         }
     }
 

@@ -41,6 +41,8 @@ public class ScrollHelper {
 
 	public void OnDragEnded(MonoBehaviour context, Vector3 position) {
 		vel = velocityTracker.ComputeCurrentVelocity(1);
+		// A fling still running is stopped first, so only one inertia moves the offset.
+		Stop(context);
 		context.StartCoroutine(inertiaCoroutine = Inertia());
 	}
 
@@ -144,7 +146,7 @@ public class ScrollHelper {
 
 				if (gett(vel) * sign < 0)
 					vel = sett(vel, 0);
-				Offset = sett(Offset, gett(Offset) + gett(vel) * Time.fixedDeltaTime);
+				Offset = sett(Offset, gett(Offset) + gett(vel) * Time.deltaTime);
 				vel    = sett(vel, gett(vel) + d * Time.deltaTime);
 
 				yield return null;

@@ -128,5 +128,6 @@ public class SecretSettingsPanel : Panel
         {
             Debug.Log("Upload complete!");
         }
+        www.Dispose();
     }
 }

@@ -62,9 +62,11 @@ public class SphereGrid : MonoBehaviour
 		for(int i = 0; i < axises.Length; i++)
 		{
 			Vector3 axis = axises[i];
-			// Angle of exactly 45 degrees matches the first face in axis order, so edge points go
-			// to the earlier face.
-			if(Vector3.Angle(position, axis) <= 45)
+			// The face is the axis of the largest component, up to about 55 degrees away at a
+			// corner; a tie matches the first face in axis order, so edge points go to the earlier
+			// face.
+			float dot = Vector3.Dot(position, axis);
+			if(dot > 0 && dot >= Mathf.Max(Mathf.Abs(position.x), Mathf.Max(Mathf.Abs(position.y), Mathf.Abs(position.z))))
 			{
 				// Dividing by the dot product projects onto the cube face plane at distance 1, the
 				// inverse of GetDirection.

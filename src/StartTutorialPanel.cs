@@ -168,6 +168,7 @@ public class StartTutorialPanel : Panel
 
     public void Next()
     {
+        m_Next = true;
         tutorial.Input();
     }
 }

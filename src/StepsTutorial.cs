@@ -44,8 +44,8 @@ public class StepsTutorial : MonoBehaviour
 			m_CurrentStep = 0;
 		}
 
-		PlayStep();
 		Playing = true;
+		PlayStep();
 
 	}
 
@@ -119,7 +119,7 @@ public class StepsTutorial : MonoBehaviour
 			// Baseline that WaitTaps counts from, truncated to int.
 			m_LastTaps = (int)(Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount.Value);
 		}
-		else if(aStep.stepType == TutorialStep.StepType.WaitForImprovementLevel)
+		else if(aStep.stepType == TutorialStep.StepType.WaitForImprovementLevel || aStep.stepType == TutorialStep.StepType.WaitForImprovementCost)
 		{
 			m_Building = Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType,BuildingTypes>.ByName(aStep.buildingName));
 		}
@@ -152,9 +152,9 @@ public class StepsTutorial : MonoBehaviour
 		}
 		else
 		{
+			Playing = false;
 			if(onTutorialDone != null)
 			{
-				Playing = false;
 				onTutorialDone();
 			}
 		}
@@ -299,13 +299,13 @@ public class StepsTutorial : MonoBehaviour
 				m_Building = Game.Instance.Incremental.GetBuildingOfType(buldingType);
 			}
 
-			if(m_Building.ImprovementLevel >= step.amount)
+			if(m_Building != null && m_Building.ImprovementLevel >= step.amount)
 			{
 				Next();
 			}
 
             // Also continues once the cost up to level 3 is affordable, whatever amount is.
-            if (Game.Instance.Incremental.CanAfford(BuildingHUDStats.UpgradeCostToLevel(buldingType, 3)))
+            else if (Game.Instance.Incremental.CanAfford(BuildingHUDStats.UpgradeCostToLevel(buldingType, 3)))
             {
                 Next();
             }
@@ -390,6 +390,7 @@ public class TutorialStep
 			    stepType == StepType.WaitForBuildingCost || 
 			    stepType == StepType.WaitForDinoCost ||
 			    stepType == StepType.WaitForImprovementLevel || 
+			    stepType == StepType.WaitForImprovementCost || 
 			    stepType == StepType.WaitForPanelVisible || 
 			    stepType == StepType.WaitForTotalDinos || 
 			    stepType == StepType.WaitInput || 

@@ -89,7 +89,8 @@ public class TextSource : MonoBehaviour
 			string localized = ScriptLocalization.Get(LocalizedKey);
 			TermData term = LocalizationManager.Sources[0].GetTermData(LocalizedKey);
 			int index = LocalizationManager.Sources[0].GetLanguageIndex("English");
-			string untranslated = term.GetTranslation(index);
+			// A key with no term has no English text either.
+			string untranslated = term?.GetTranslation(index);
 			// A term counts as translated only if its text differs from the English one.
 			return !string.IsNullOrEmpty(localized) && localized != untranslated;
 		}
@@ -213,25 +214,22 @@ public class TextSource : MonoBehaviour
 
 	public Placeholder FindPlaceholder(string key)
 	{
-		// A missing list is created but the lookup still fails, so the first Set call on any key
-		// does nothing.
+		// A missing list is created, and the key is then added to it like any unknown key.
 		if(Placeholders == null)
 		{
 			Placeholders = new List<Placeholder>();
-			return null;
 		}
 
 		for(int i = 0; i < Placeholders.Count; i++)
 			if(key == Placeholders[i].Key)
 				return Placeholders[i];
 
-		// An unknown key is added for later but null is returned, so the value is applied only
-		// from the second call on.
+		// An unknown key is added, so the value of the call that asked for it is applied.
 		Placeholder placeholder = new Placeholder()
 			{
 				Key = key
 			};
 		Placeholders.Add(placeholder);
-		return null;
+		return placeholder;
 	}
 }

@@ -258,9 +258,9 @@ public class TopBarPanel : Panel
 
         // Play / stop timewarp in canvas until it's time to make visible
         if (m_AdTimewarpVisible && !AdTimewarpPanel.AdTimewarpAvailable())
-            return;
+            SetAdTimewarpActive(false);
         if (!m_AdTimewarpVisible && AdTimewarpPanel.AdTimewarpAvailable())
-            return;
+            SetAdTimewarpActive(true);
 
         // The loop is restarted only when neither the intro nor the loop is playing. This avoids
         // cutting the intro short, and keeps the loop going if PlayWhenTimelineIsDone has not
@@ -323,7 +323,11 @@ public class TopBarPanel : Panel
     {
         //显示小行星
         if (!Asteroid.activeSelf)
+        {
             Asteroid.SetActive(true);
+            // A new asteroid plays the button animation again until it is tapped.
+            disableAsteroidTimeline = false;
+        }
     }
 
     public void HideAsteroid()

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 namespace UnityEngine.Networking
 {
     // Failures never throw: they become error with isNetworkError (no answer) or isHttpError (status 400 and up).
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
 
@@ -32,6 +32,12 @@ namespace UnityEngine.Networking
             var message = new HttpRequestMessage(HttpMethod.Put, uri);
             message.Content = new ByteArrayContent(bodyData);
             return new UnityWebRequest(message);
+        }
+
+        // Releases the request and its body.
+        public void Dispose()
+        {
+            request.Dispose();
         }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
