@@ -243,8 +243,8 @@ public static class Scenes
             Step(TutorialStep.StepType.WaitForBuilding, building: "Workplace1"),
             Action(() => panel.BuyFarm.gameObject.SetActive(false), () => actions.LookAtBuilding("Workplace1")),
             Step(TutorialStep.StepType.WaitForPanelVisible, panel: TutorialStep.PanelEnum.BuildingCreate),
-            // Not a resume point (the HUDs a start makes hide their hints): the tap hint comes once
-            // improving to level 3 is affordable.
+            // The tap hint comes once improving to level 3 is affordable. A restart resumes at it,
+            // but the HUDs a start makes hide their hints as they start, so it does not show again.
             Step(TutorialStep.StepType.WaitForImprovementCost, amount: 3, building: "Workplace1"),
             Action(() => actions.SetFarmTapTutorialActive(true)),
             Step(TutorialStep.StepType.WaitForImprovementLevel, amount: 3, building: "Workplace1"),

@@ -125,6 +125,14 @@ public class MissionAndAchievementTests : GameTest
         Buy(ResourceList<Dino, Dinos>.List[1].IncrementalUpgrade, 1);
         Assert.Equal(1, MissionsManager.Inst.SpawnedDinos);
         Assert.True(MissionsManager.Inst.PendingReward);
+
+        // A reward in coins is paid in taps.
+        Restart();
+        Mission own = MissionsManager.Inst.missions.list[SaveManager.Current.MissionData.currentMission];
+        (own.rewardType, own.rewardAmount) = (Mission.RewardType.SoftCurrency, 1000000);
+        taps = State.GetAmount(IncrementalCurrency.Taps).Amount;
+        ClaimMission();
+        Assert.True(State.GetAmount(IncrementalCurrency.Taps).Amount >= taps + 1000000);
     }
 
     [Fact]
@@ -178,6 +186,9 @@ public class MissionAndAchievementTests : GameTest
         Restart();
         Assert.Equal(2, SaveManager.Current.MilestoneLevel);
         Assert.Equal(0f, SaveManager.Current.CurrentMilestoneCount);
+        // Progress reported for the next kind fills it.
+        Milestones.ReportProgress(MilestoneType.DinoCapacity, 10);
+        Assert.True(Milestones.CurrentMilestone.Complete);
     }
 
     [Fact]

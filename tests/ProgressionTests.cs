@@ -256,6 +256,11 @@ public class ProgressionTests : GameTest
         Assert.Equal("x4.1", Top.FossilFuelText.Target.text);
         TapPlanet(1);
         Assert.Equal("4", Top.TapsText.Target.text);
+        // Built again, the workplace's stats pivot is the only one on its site.
+        Rich();
+        TapPlanet(1);
+        Click(Site("Workplace1").BuildButton.BuildButton);
+        Assert.Single(Site("Workplace1").GetComponentsInChildren<Transform>(true), t => t.name == "StatsPivot");
     }
 
     [Fact]

@@ -140,7 +140,17 @@ public class SaveSettingsAndPhotoTests : GameTest
         float playTime = SaveManager.Current.PlayTime;
         OpenSecretSettings();
 
-        Click(Secret.SimulateButton);
+        // The portal asks for a workplace that a new game has not bought.
+        GenericResource portal = GenericResources.ByName("MarsPortal");
+        (portal.RequireType, portal.RequireName) = (IncrementalUpgradeType.Building, "Workplace2");
+        try
+        {
+            Click(Secret.SimulateButton);
+        }
+        finally
+        {
+            GenericResources.Reload();
+        }
         Assert.True(Engine.QuitRequested);
         StartAfterQuit();
 
@@ -234,8 +244,12 @@ public class SaveSettingsAndPhotoTests : GameTest
         var camera = Gui.Views.DinoCamera;
         var dinos = Game.Instance.World.Dinos;
 
-        // No button opens it in this build (the top bar hides its camera button).
+        // No button opens it in this build (the top bar hides its camera button). In a language
+        // other than English its hint, whose text has no term, stays hidden.
+        LocalizationManager.CurrentLanguage = "Spanish";
         camera.Show();
+        LocalizationManager.CurrentLanguage = "English";
+        Assert.False(camera.TutorialParent.activeSelf);
         Engine.Run(4f);
         Assert.True(Following(dinos[1]));
         Click(camera.NextButton);

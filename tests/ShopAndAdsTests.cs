@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 public class ShopAndAdsTests : GameTest
@@ -138,6 +140,19 @@ public class ShopAndAdsTests : GameTest
         Restart();
         Assert.Equal(155, Save.HardCurrency);
         Assert.Equal(12, Save.Multiplier);
+
+        // The purchase's revenue is reported with a decimal point in any locale.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            AppsFlyerIntegration.TrackIAP(new PurchaseEventArgs(new Product(new ProductDefinition("diamonds115"), new ProductMetadata(10.5m, "CNY"))));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Equal("10.5", AppsFlyer.Events.Last().Value["af_revenue"]);
     }
 
     [Fact]
@@ -213,6 +228,8 @@ public class ShopAndAdsTests : GameTest
     {
         Save.AdBoostEndTime = DateTime.Now.AddHours(1);
         StartWithADino(tutorialDone: true);
+        // A text whose template lists no placeholder shows the value it is first given.
+        Views.Timewarp.Time.Placeholders.Clear();
         Click(Views.TopBar.AdTimewarpButton);
         Assert.True(Views.AdTimewarp.Visible);
 
@@ -238,6 +255,9 @@ public class ShopAndAdsTests : GameTest
         Save.LastAdTimwarp = minutesSinceLast == 0 ? default : DateTime.Now.AddMinutes(-minutesSinceLast);
         Save.StartTutorialComplete = tutorialDone;
         StartGame();
+        // The top bar's button comes in only when the offer is there.
+        Frames(2);
+        Assert.Equal(open, Views.TopBar.TimelineAdTimewarpLoop.state == UnityEngine.Playables.PlayState.Playing);
         Click(Views.TopBar.AdTimewarpButton);
         Frames(1);
         Assert.Equal(open, Views.AdTimewarp.Visible);

@@ -46,5 +46,10 @@ public class StartTests : GameTest
         Click(offer.YesButton);
         Assert.InRange(State.GetAmount(IncrementalCurrency.Food).Amount.Value, 7200, 7203);
         Assert.True(Gui.Views.OfflineReward.Visible);
+        // Placed with no CanvasGroup, the panel takes its own.
+        var reward = new UnityEngine.GameObject("Reward").AddComponent<OfflineRewardPanel>();
+        reward.OkButton = new UnityEngine.GameObject("Ok").AddComponent<UnityEngine.UI.Button>();
+        Frames(2);
+        Assert.True(reward.CanvasGroup != null);
     }
 }

@@ -70,17 +70,35 @@ public class TutorialAudioAndTimelineTests : GameTest
         Assert.True(Gui.Views.TopBar.DinoButton.Button.interactable);
         Restart();
         Assert.False(Gui.Views.StartTutorial.Visible);
+
+        // The panel's coroutine of the same guide goes on from the building stats at each Next.
+        tutorial = Gui.Views.StartTutorial;
+        Rich();
+        Game.Instance.StartCoroutine(tutorial.TutorialCoroutine());
+        RunUntil(() => !Game.Instance.WorldCamera.EnableDrag);
+        tutorial.Next();
+        Frames(2);
+        tutorial.Next();
+        RunUntil(() => Game.Instance.WorldCamera.EnableDrag);
     }
 
-    /// <summary>A StepsTutorial of actions "a" that log their index and wait steps "w" (for input).</summary>
+    /// <summary>
+    /// A StepsTutorial of actions "a" that log their index and wait steps "w" (for input), "l" (Workplace2
+    /// at level 5) and "c" (Workplace1 at level 5 or its level 3 affordable).
+    /// </summary>
     static StepsTutorial Tutorial(string steps, List<string> log)
     {
         var tutorial = new GameObject("Tutorial").AddComponent<StepsTutorial>();
         var data = new TutorialStep[steps.Length];
+        var types = new Dictionary<char, TutorialStep.StepType>
+        {
+            { 'a', TutorialStep.StepType.CustomAction }, { 'w', TutorialStep.StepType.WaitInput },
+            { 'l', TutorialStep.StepType.WaitForImprovementLevel }, { 'c', TutorialStep.StepType.WaitForImprovementCost },
+        };
         for (int i = 0; i < steps.Length; i++)
         {
             int index = i;
-            data[i] = new TutorialStep { stepType = steps[i] == 'a' ? TutorialStep.StepType.CustomAction : TutorialStep.StepType.WaitInput, customAction = new UnityEvent() };
+            data[i] = new TutorialStep { stepType = types[steps[i]], customAction = new UnityEvent(), amount = 5, buildingName = steps[i] == 'l' ? "Workplace2" : "Workplace1" };
             data[i].customAction.AddListener(() => log.Add("action " + index));
         }
         typeof(StepsTutorial).GetField("m_Steps", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tutorial, data);
@@ -110,6 +128,30 @@ public class TutorialAudioAndTimelineTests : GameTest
         Tutorial("awaaw", log).StartTutorial(2);
         Tutorial("awaaw", log).StartTutorial(3);
         Assert.Equal(new[] { "safe 2", "action 2", "action 3", "action 0" }, log);
+
+        // An improvement-cost step waits for its own workplace, bought or not, and is a wait step.
+        StartGame();
+        var unbought = new List<string>();
+        Tutorial("cawa", unbought).StartTutorial();
+        Frames(3);
+        Assert.Empty(unbought);
+        log.Clear();
+        State.Unlock(BuildingTypes.ByName("Workplace1").IncrementalUpgrade);
+        State.Unlock(BuildingTypes.ByName("Workplace2").IncrementalUpgrade);
+        State.GetBuildingOfType(BuildingTypes.ByName("Workplace2")).ImprovementLevel = 5;
+        Tutorial("lcawa", log).StartTutorial();
+        Frames(4);
+        Assert.Empty(log);
+        Rich();
+        Frames(2);
+        Assert.Equal(new[] { "safe 2", "action 2" }, log);
+        Assert.Equal(new[] { "safe 1", "action 1" }, unbought);
+        // Reaching the level with level 3 affordable goes on once.
+        log.Clear();
+        Workplace1().ImprovementLevel = 5;
+        Tutorial("cawa", log).StartTutorial();
+        Frames(3);
+        Assert.Equal(new[] { "safe 1", "action 1" }, log);
     }
 
     /// <summary>A save whose start tutorial is done and whose gift is due, started again.</summary>
@@ -202,6 +244,10 @@ public class TutorialAudioAndTimelineTests : GameTest
         Engine.Run(2.5f);
         Assert.Equal(0f, paleo.volume);
         Assert.False(paleo.isPlaying);
+        // With fewer songs than ages unlocked, the last song plays.
+        music.BaseMusicByAge = new[] { paleo };
+        Frames(1);
+        Assert.True(paleo.isPlaying);
 
         // A button with ButtonAudio plays its click on its own pooled source.
         Click(Gui.Views.MainMenu.Settings.Button);
@@ -296,23 +342,29 @@ public class TutorialAudioAndTimelineTests : GameTest
         audioClip.template.AudioEvent = audioEvent;
         int plays = 0;
         audioEvent.OnPlay = () => plays++;
-        var audioMixer = audioTrack.CreateTrackMixer(graph, root, 1);
+        var audioMixer = audioTrack.CreateTrackMixer(graph, root, 2);
         var audio = (ScriptPlayable<AudioEventControlPlayable>)audioClip.CreatePlayable(graph, root);
+        var overlapping = (ScriptPlayable<AudioEventControlPlayable>)audioClip.CreatePlayable(graph, root);
         graph.Connect(audio, 0, audioMixer, 0);
+        graph.Connect(overlapping, 0, audioMixer, 1);
         audio.GetBehaviour().OnGraphStart(audio);
+        overlapping.GetBehaviour().OnGraphStart(overlapping);
         audio.SetTime(0.3);
         audio.GetBehaviour().ProcessFrame(audio, default, null);
+        // A clip overlapping it plays on a source of its own.
+        overlapping.GetBehaviour().ProcessFrame(overlapping, default, null);
         AudioSource source = root.GetComponent<AudioSourcePool>().Sources[0];
         Assert.True(source.isPlaying);
         Assert.Equal(0.3f, source.time, 3);
+        Assert.True(root.GetComponent<AudioSourcePool>().Sources[1].isPlaying);
         // In step with the timeline (0.4 s against 0.45 s) it plays on; 0.3 s off it is played again.
         Frames(6);
         audio.SetTime(0.45);
         audio.GetBehaviour().ProcessFrame(audio, default, null);
-        Assert.Equal(1, plays);
+        Assert.Equal(2, plays);
         audio.SetTime(0.7);
         audio.GetBehaviour().ProcessFrame(audio, default, null);
-        Assert.Equal(2, plays);
+        Assert.Equal(3, plays);
 
         var particles = root.AddComponent<ParticleSystem>();
         particles.m_Bursts = new[] { new ParticleSystem.Burst(5) };

@@ -97,6 +97,18 @@ public class WorldTapAndDinoTests : GameTest
         TapPlanet(50);
         Assert.Equal(true, dino.Animator.Values["tremors"]);
         Assert.Equal("<sprite name=\"Taps\">50", button.DinoCost.Target.text);
+
+        // The cell at a face's corner is the one its own centre finds.
+        SphereGrid grid = Game.Instance.World.Grid;
+        Assert.Same(grid.Cells[0], grid.GetCell(grid.GetDirection(grid.Cells[0])));
+        // A dino with no outfit for the age comes all the same.
+        DinoBehaviour prefab = Game.Instance.FindDinoPrefab(AllDinos[1].Name).GetComponent<DinoBehaviour>();
+        prefab.Clothes = prefab.Clothes.Where(wear => wear.Age != "Paleo").ToArray();
+        State.Unlock(Techs.ByName("Cloth").IncrementalUpgrade);
+        Rich();
+        Game.Instance.BuyDino();
+        Frames(2);
+        Assert.Equal(2, Game.Instance.World.Dinos.Count);
     }
 
     [Fact]
