@@ -59,18 +59,18 @@ public class SphereGrid : MonoBehaviour
 
 	public Cell GetCell(Vector3 position)
 	{
+		// The face is the axis of the largest component, up to about 55 degrees away at a corner;
+		// a tie matches the first face in axis order, so edge points go to the earlier face.
+		float largest = Mathf.Max(Mathf.Abs(position.x), Mathf.Max(Mathf.Abs(position.y), Mathf.Abs(position.z)));
 		for(int i = 0; i < axises.Length; i++)
 		{
 			Vector3 axis = axises[i];
-			// The face is the axis of the largest component, up to about 55 degrees away at a
-			// corner; a tie matches the first face in axis order, so edge points go to the earlier
-			// face.
 			float dot = Vector3.Dot(position, axis);
-			if(dot > 0 && dot >= Mathf.Max(Mathf.Abs(position.x), Mathf.Max(Mathf.Abs(position.y), Mathf.Abs(position.z))))
+			if(dot > 0 && dot >= largest)
 			{
 				// Dividing by the dot product projects onto the cube face plane at distance 1, the
 				// inverse of GetDirection.
-				position /= Vector3.Dot(position, axis);
+				position /= dot;
 				Vector3 i_axis = new Vector3(axis.z, axis.x, axis.y);
 				Vector3 j_axis = new Vector3(axis.y, axis.z, axis.x);
 				float xi = Vector3.Dot(position, i_axis);
