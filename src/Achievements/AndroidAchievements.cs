@@ -63,8 +63,8 @@ namespace Achievements
                 {
                     // ShowAchievement is an iterator, so nothing runs until MoveNext; this loop
                     // drains it synchronously.
-                    var item = ShowAchievement(pair.Key);
-                    while (item.MoveNext());
+                    var showing = ShowAchievement(pair.Key);
+                    while (showing.MoveNext());
                 }
             }
         }

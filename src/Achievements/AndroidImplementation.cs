@@ -37,7 +37,7 @@ namespace Achievements
             if (AndroidAchievements.achievementIds.ContainsKey(achievement))
             {
                 Social.ReportProgress(
-                    AndroidAchievements.achievementIds[achievement], 100, var => {});
+                    AndroidAchievements.achievementIds[achievement], 100, result => {});
             }
         }
 
