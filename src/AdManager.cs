@@ -44,10 +44,10 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
 
         // Game audio is muted for the video and set back to full volume after it ends.
         AudioListener.volume = 0;
-        var item = manager.ShowVideo();
-        while (item.MoveNext())
+        var video = manager.ShowVideo();
+        while (video.MoveNext())
         {
-            yield return item.Current;
+            yield return video.Current;
         }
         AudioListener.volume = 1;
 
