@@ -102,7 +102,7 @@ public class Building : IKeyBasedSerializable {
 	/// </summary>
 	public IncrementalAmount GenerationPerPeriod(IncrementalState state) {
 		IncrementalAmount amount = BuildingType.GenerationPerPeriodAtLevel(ImprovementLevel);
-		BigNum iterationBonus = (BigNum)IterationMultiplier ^ (BigNum)(double)Iteration;
+		BigNum iterationBonus = (BigNum)IterationMultiplier ^ Iteration;
 		amount.Amount = (amount.Amount * Multiplier * state.CurrentMultiplier * iterationBonus).Round();
 		if (state.UseSingleCurrency && amount.Currency != IncrementalCurrency.Dollars) {
 			amount = state.AmountToCurrency(amount, IncrementalCurrency.Dollars);

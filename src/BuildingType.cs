@@ -22,12 +22,12 @@ public class BuildingType : ResourceType {
 
     public IncrementalAmount GenerationPerPeriodAtLevel(int level) {
         // Output grows linearly with level, so level 0 yields 0.
-        return new IncrementalAmount(GenerationCurrency, ((BigNum)GameVars.BaseAmountToCurrency(BaseGenerationPerPeriod, GenerationCurrency) * (BigNum)(double)level).Round());
+        return new IncrementalAmount(GenerationCurrency, ((BigNum)GameVars.BaseAmountToCurrency(BaseGenerationPerPeriod, GenerationCurrency) * level).Round());
     }
 
     public IncrementalAmount ImproveCostAtLevel(int level) {
         // Cost grows geometrically. If the converted base is 50 and the multiplier is 1.2, level 2
         // costs 50 × 1.44 = 72.
-        return new IncrementalAmount(CostCurrency, ((BigNum)GameVars.BaseAmountToCurrency(BaseCost, CostCurrency) * ((BigNum)ImproveCostMultiplier ^ (BigNum)(double)level)).Round());
+        return new IncrementalAmount(CostCurrency, ((BigNum)GameVars.BaseAmountToCurrency(BaseCost, CostCurrency) * ((BigNum)ImproveCostMultiplier ^ level)).Round());
     }
 }

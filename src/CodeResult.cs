@@ -23,7 +23,7 @@ public class CodeResult {
     /// </summary>
     public void Apply() {
         SaveManager.Current.HardCurrency += Diamonds;
-        SaveManager.Current.IncrementalState.PrestigePoints += (BigNum)(double)Prestige;
+        SaveManager.Current.IncrementalState.PrestigePoints += Prestige;
 
         SaveManager.Save(true);
     }
