@@ -48,7 +48,7 @@ public class BuildingHUDExchange : BuildingHUDBase
 
 		// The first tap trades 10 percent of the source, floored and at least 1. For example, 57
 		// gives 5 and 3 gives 1.
-		float amount = 0.1f;
+		float fraction = 0.1f;
 
 		IncrementalCurrency source = sourceBehaviour.Building.GenerationCurrency(Game.Instance.Incremental);
 		IncrementalCurrency target = targetBehaviour.Building.GenerationCurrency(Game.Instance.Incremental);
@@ -69,7 +69,7 @@ public class BuildingHUDExchange : BuildingHUDBase
 		}
 		else
 		{
-			exchange.Amount = BigNum.Max((exchange.Amount * amount).Floor(), 1);
+			exchange.Amount = BigNum.Max((exchange.Amount * fraction).Floor(), 1);
 		}
 
 		exchange.Amount = BigNum.Min(exchange.Amount, sourceAmount.Amount);
@@ -101,8 +101,7 @@ public class BuildingHUDExchange : BuildingHUDBase
 		BuildingHUDStats sourceHud = Gui.Views.BuildingStats.GetBuildingHud(this.sourceBehaviour.Building);
 		BuildingHUDStats targetHud = Gui.Views.BuildingStats.GetBuildingHud(this.targetBehaviour.Building);
 		IncrementalCurrency source = sourceBehaviour.Building.GenerationCurrency(Game.Instance.Incremental);
-		var sou = Game.Instance.Incremental.GetAmount(source).Amount > 0;
-		if (sou)
+		if (Game.Instance.Incremental.GetAmount(source).Amount > 0)
 		{
 			this.UpdateExchangeTargets(sourceHud, targetHud);
 			sourceHud.ExchangeTap.Play();
@@ -113,8 +112,8 @@ public class BuildingHUDExchange : BuildingHUDBase
 	{
 		for (int i = 0; i < source.ExchangeSources.Length; i++)
 		{
-			var renderer = source.ExchangeSources[i];
-			renderer.transform.position = target.ExchangeTarget.transform.position;
+			var exchangeSource = source.ExchangeSources[i];
+			exchangeSource.transform.position = target.ExchangeTarget.transform.position;
 		}
 	}
 }
