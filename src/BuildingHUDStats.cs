@@ -128,9 +128,9 @@ public class BuildingHUDStats : BuildingHUDBase
         }
 
 
-        Color color2 = LevelProgress.color;
-        color2.a = Building.LevelIterationProgress;
-        LevelProgress.color = color2;
+        Color progressColor = LevelProgress.color;
+        progressColor.a = Building.LevelIterationProgress;
+        LevelProgress.color = progressColor;
 
         LevelProgress.enabled = Building.LevelIterationProgress > 0;
 
@@ -306,7 +306,7 @@ public class BuildingHUDStats : BuildingHUDBase
 
         // In single-currency mode the sound is always taken from slot 7 of CurrencyAudio;
         // otherwise the slot is the cost currency's index.
-        int currencyIndex = Game.Instance.Incremental.UseSingleCurrency ? 7 : (int)Building.BuildingType.CostCurrency;
+        int currencyIndex = Game.Instance.Incremental.UseSingleCurrency ? (int)IncrementalCurrency.Dollars : (int)Building.BuildingType.CostCurrency;
         // Skips out-of-range or empty slots and does not interrupt a currency sound still playing.
         if (currencyIndex < CurrencyAudio.Length && CurrencyAudio[currencyIndex]&&!CurrencyAudioSource.isPlaying)
         {
@@ -317,9 +317,9 @@ public class BuildingHUDStats : BuildingHUDBase
     public void LevelUp()
     {
         // The close-up panel opens only if LevelUp really changed the level iteration.
-        int previousLevel = Building.LevelIterations;
+        int previousIteration = Building.LevelIterations;
         Building.LevelUp();
-        if(previousLevel != Building.LevelIterations)
+        if(previousIteration != Building.LevelIterations)
         {
             Gui.Views.BuildingLevelUp.Push(BuildingBehaviour, Site);
         }
