@@ -66,9 +66,9 @@ public class BuildingSite : MonoBehaviour
 
         BuildButton.gameObject.SetActive(false);
 
-        foreach (var obj in EmptySiteObjects)
+        foreach (var siteObject in EmptySiteObjects)
         {
-            obj.SetActive(false);
+            siteObject.SetActive(false);
         }
 
     }
@@ -127,9 +127,9 @@ public class BuildingSite : MonoBehaviour
 
         BuildButton.gameObject.SetActive(true);
 
-        foreach (var obj in EmptySiteObjects)
+        foreach (var siteObject in EmptySiteObjects)
         {
-            obj.SetActive(true);
+            siteObject.SetActive(true);
         }
     }
 }
