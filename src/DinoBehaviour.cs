@@ -208,9 +208,9 @@ public class DinoBehaviour : MonoBehaviour {
         var dinoWear = ChooseClothes(Clothes, age, worldName);
 
         // With no outfit for the age, it is reported as missing clothes like an empty option.
-        var opt = dinoWear == null ? 0 : UnityEngine.Random.Range(0, dinoWear.Options.Length);
-        if (dinoWear != null && dinoWear.Options[opt] != null) {
-            var animator = dinoWear.Options[opt].GetComponent<Animator>();
+        var optionIndex = dinoWear == null ? 0 : UnityEngine.Random.Range(0, dinoWear.Options.Length);
+        if (dinoWear != null && dinoWear.Options[optionIndex] != null) {
+            var animator = dinoWear.Options[optionIndex].GetComponent<Animator>();
             animator.gameObject.SetActive(true);
             if (animator != Animator) {
                 Animator.gameObject.SetActive(false);

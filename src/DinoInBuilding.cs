@@ -57,8 +57,7 @@ public class DinoInBuilding : MonoBehaviour {
 
             if (dinoWear != null) {
                 // Always the first option, unlike the random choice for dinos in the world.
-                var prefab2 = dinoWear.Options[0];
-                SwapCharacter(prefab2, gameObject);
+                SwapCharacter(dinoWear.Options[0], gameObject);
             }
 
         }

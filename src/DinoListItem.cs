@@ -84,12 +84,12 @@ public class DinoListItem : MonoBehaviour
             return;
 
         // Update count
-        var dinoState = Game.Instance.Incremental.DinoStates;
+        var dinoStates = Game.Instance.Incremental.DinoStates;
         var total = 0;
         var multiplier = new IncrementalMultiplierFrozen();
         for (int i = 0; i < Game.Instance.Incremental.DinoStates.Count; i++)
         {
-            var state = dinoState[i];
+            var state = dinoStates[i];
             if (state.Name == Dino.Name)
             {
                 total++;
