@@ -52,7 +52,7 @@ public class DinoListItem : MonoBehaviour
 
     void Start()
     {
-        FocusTimeline.time = FocusTimeline.time = 0;
+        FocusTimeline.time = 0;
         FocusTimeline.Evaluate();
     }
 
