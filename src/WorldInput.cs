@@ -45,9 +45,9 @@ public class WorldInput : GuiView, IPointerClickHandler, IDragHandler, IScrollHa
 					var p2 = pointers[1-i];
 					// New separation minus old: fingers 100 apart moving to 120 give 20, positive
 					// when spreading. Index 1-i holds only with exactly two pointers.
-					var prev = Vector3.Distance(p1.Position + eventData.delta, p2.Position);
-					var curr = Vector3.Distance(p1.Position, p2.Position);
-					var delta = prev - curr;
+					var newDistance = Vector3.Distance(p1.Position + eventData.delta, p2.Position);
+					var oldDistance = Vector3.Distance(p1.Position, p2.Position);
+					var delta = newDistance - oldDistance;
 					Game.Instance.WorldInputHandler.Pinch(delta);
 					p1.Position += eventData.delta;
 					pointers[i] = p1;
@@ -83,10 +83,10 @@ public class WorldInput : GuiView, IPointerClickHandler, IDragHandler, IScrollHa
 
 		for (var i = 0; i < pointers.Count; ++i) {
 			if (eventData.pointerId == pointers[i].Id) {
-				var d = Vector3.Distance(eventData.position, pointers[i].StartPosition);
+				var distance = Vector3.Distance(eventData.position, pointers[i].StartPosition);
 				// Integer division: on a 1080-wide screen, moving over 54 pixels from the start
 				// cancels the tap. Clicks without a drag have no entry and pass.
-				if (d > Screen.width / 20) 
+				if (distance > Screen.width / 20) 
 					return;
 			}
 		}
@@ -102,27 +102,27 @@ public class WorldInput : GuiView, IPointerClickHandler, IDragHandler, IScrollHa
 			if (layer == Layer.World) {
 				Game.Instance.World.Tap(hit.point);
 			} else if (layer == Layer.Building) {
-				var bb = hit.collider.GetComponentInParent<BuildingBehaviour>();
-				if (bb == null) {
+				var buildingBehaviour = hit.collider.GetComponentInParent<BuildingBehaviour>();
+				if (buildingBehaviour == null) {
 					Debug.LogError("Building game object without BuildingBehaviour. Name " + hit.collider.name);
 				}
-				var bs = hit.collider.GetComponentInParent<BuildingSite>();
-				if (bs) {
-					bs.PlayTap();
+				var buildingSite = hit.collider.GetComponentInParent<BuildingSite>();
+				if (buildingSite) {
+					buildingSite.PlayTap();
 				}
-				if (bb) {
-					bb.TapBuilding();
-					bb.Building.Tap();
+				if (buildingBehaviour) {
+					buildingBehaviour.TapBuilding();
+					buildingBehaviour.Building.Tap();
 
-					var bh = Gui.Views.BuildingStats.GetBuildingHud(bb.Building);
-					bh.Tap();
+					var buildingHud = Gui.Views.BuildingStats.GetBuildingHud(buildingBehaviour.Building);
+					buildingHud.Tap();
 				}
 			} else if (layer == Layer.Ovni) {
-				var ov = hit.collider.GetComponent<Ufo>();
-				if (ov == null) {
+				var ufo = hit.collider.GetComponent<Ufo>();
+				if (ufo == null) {
 					Debug.LogError("GameObject on Ovni layer without Ovni component");
 				} else {
-					ov.Hit();
+					ufo.Hit();
 				}
 			}
 		}
