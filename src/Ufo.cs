@@ -104,8 +104,8 @@ public class Ufo : MonoBehaviour
 			IncrementalAmount incrementalAmount = new IncrementalAmount(IncrementalCurrency.Taps, reward);
 			// The reward goes to the generation currency of a randomly chosen building, which
 			// requires at least one building.
-			IncrementalCurrency tapType = Game.Instance.Incremental.Buildings[UnityEngine.Random.Range(0, Game.Instance.Incremental.Buildings.Count)].GenerationCurrency(Game.Instance.Incremental);
-			incrementalAmount = Game.Instance.Incremental.AmountToCurrency(incrementalAmount, tapType);
+			IncrementalCurrency rewardCurrency = Game.Instance.Incremental.Buildings[UnityEngine.Random.Range(0, Game.Instance.Incremental.Buildings.Count)].GenerationCurrency(Game.Instance.Incremental);
+			incrementalAmount = Game.Instance.Incremental.AmountToCurrency(incrementalAmount, rewardCurrency);
 			Game.Instance.Incremental.IncrementAmount(incrementalAmount);
 
 			HitTimeline.Play();
@@ -137,8 +137,7 @@ public class Ufo : MonoBehaviour
 
 	void UpdateRotation()
 	{
-		Vector3 pos = transform.position;
-		transform.rotation = Quaternion.FromToRotation(Vector3.up, pos.normalized);
+		transform.rotation = Quaternion.FromToRotation(Vector3.up, transform.position.normalized);
 	}
 
 	public void Hit()

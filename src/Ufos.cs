@@ -24,7 +24,7 @@ public class Ufos : MonoBehaviour
 			// view is not fully hidden.
 			if (Game.Instance.WorldCamera.EnableDrag && SaveManager.Current.StartTutorialComplete && Game.Instance.Incremental.Buildings.Count > 0 && Gui.Views.GlobalHideMask != PanelMask.Full)
 			{
-				Ufo ufo = (Instantiate (Template.gameObject) as GameObject).GetComponent<Ufo> ();
+				Ufo ufo = Instantiate (Template.gameObject).GetComponent<Ufo> ();
 				ufo.gameObject.SetActive (true);
 				// Waiting on the flight means only one saucer is out at a time, and the next delay
 				// starts after it is gone.
