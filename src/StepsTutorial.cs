@@ -56,8 +56,7 @@ public class StepsTutorial : MonoBehaviour
 
 	void PlayStep()
 	{
-		TutorialStep step = m_Steps[m_CurrentStep];
-		PlayStep(step);
+		PlayStep(m_Steps[m_CurrentStep]);
 	}
 
 	void PlayStep(TutorialStep aStep)
@@ -177,8 +176,7 @@ public class StepsTutorial : MonoBehaviour
 
 	bool CanAffordDino()
 	{
-		var amount = Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps);
-		return amount.Amount >= GameVars.DinoCosts[0].Amount;
+		return Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount >= GameVars.DinoCosts[0].Amount;
 	}
 
 	public bool m_SkipFrame;
@@ -209,7 +207,7 @@ public class StepsTutorial : MonoBehaviour
 
 			// Counts taps gained since the step began. With a baseline of 40 and amount 10 it
 			// continues at 50.
-			if(taps - (BigNum)(double)m_LastTaps >= (BigNum)(double)step.amount)
+			if(taps - m_LastTaps >= step.amount)
 			{
 				Next();
 			}
@@ -293,10 +291,10 @@ public class StepsTutorial : MonoBehaviour
 		}
 		else if(step.stepType == TutorialStep.StepType.WaitForImprovementCost)
 		{
-			var buldingType = ResourceList<BuildingType,BuildingTypes>.ByName(step.buildingName);
+			var buildingType = ResourceList<BuildingType,BuildingTypes>.ByName(step.buildingName);
 			if(m_Building == null)
 			{
-				m_Building = Game.Instance.Incremental.GetBuildingOfType(buldingType);
+				m_Building = Game.Instance.Incremental.GetBuildingOfType(buildingType);
 			}
 
 			if(m_Building != null && m_Building.ImprovementLevel >= step.amount)
@@ -305,7 +303,7 @@ public class StepsTutorial : MonoBehaviour
 			}
 
             // Also continues once the cost up to level 3 is affordable, whatever amount is.
-            else if (Game.Instance.Incremental.CanAfford(BuildingHUDStats.UpgradeCostToLevel(buldingType, 3)))
+            else if (Game.Instance.Incremental.CanAfford(BuildingHUDStats.UpgradeCostToLevel(buildingType, 3)))
             {
                 Next();
             }
