@@ -255,12 +255,12 @@ public class TechListItem : MonoBehaviour
         Age lastAge = Game.Instance.Incremental.LastUnlockedAge();
         for (int i = 0; i < Game.Instance.Incremental.TechStates.Count; i++)
         {
-            TechState tech = Game.Instance.Incremental.TechStates[i];
-            if (tech.Tech.Age != lastAge.Name)
+            TechState techState = Game.Instance.Incremental.TechStates[i];
+            if (techState.Tech.Age != lastAge.Name)
             {
                 continue;
             }
-            if (tech.Unlocked)
+            if (techState.Unlocked)
             {
                 unlockCount++;
             }

@@ -22,12 +22,12 @@ public class TechState : IKeyBasedSerializable
 	}
 
 	public TechState Clone() {
-		var o = new TechState();
-		o.Name = Name;
-		o.Unlocked = Unlocked;
+		var clone = new TechState();
+		clone.Name = Name;
+		clone.Unlocked = Unlocked;
 		// Multiplier is assigned, not rebuilt, so both states may share one instance.
-		o.Multiplier = Multiplier;
-		return o;
+		clone.Multiplier = Multiplier;
+		return clone;
 	}
 
 	public void Serialize(KeyBasedSerializer serializer) {
