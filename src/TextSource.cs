@@ -60,12 +60,12 @@ public class TextSource : MonoBehaviour
 	{
 		get
 		{
-			string actualS = this.Text;
+			string actualText = this.Text;
 			// Replaces "{Key}" tokens in list order; a placeholder whose Text is null removes its
 			// token.
 			for(int i = 0; i < this.Placeholders.Count; i++)
-				actualS = actualS.Replace("{" + this.Placeholders[i].Key + "}", this.Placeholders[i].Text);
-			return actualS;
+				actualText = actualText.Replace("{" + this.Placeholders[i].Key + "}", this.Placeholders[i].Text);
+			return actualText;
 		}
 	}
 

@@ -239,10 +239,10 @@ public class TopBarPanel : Panel
         }
 
         // Play/Stop asteroid timeline
-        bool asteroidTimeline = Asteroid.activeSelf && !disableAsteroidTimeline;
-        if (asteroidTimeline && AsteroidButtonTimeline.state != PlayState.Playing)
+        bool playAsteroidTimeline = Asteroid.activeSelf && !disableAsteroidTimeline;
+        if (playAsteroidTimeline && AsteroidButtonTimeline.state != PlayState.Playing)
             AsteroidButtonTimeline.Play();
-        else if (!asteroidTimeline)
+        else if (!playAsteroidTimeline)
         {
             // Reset only when the timeline is playing or has moved off frame 0, so an idle
             // director is not stopped and re-evaluated every frame. Setting time to 0 and calling
