@@ -239,7 +239,7 @@ public class TechListPanel : Panel
     {
         foreach(TechAgeItem item in ageItems)
         {
-            if (item.NewTechTutorial.activeSelf == true)
+            if (item.NewTechTutorial.activeSelf)
             {
                 return true;
             }
