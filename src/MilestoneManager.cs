@@ -21,15 +21,15 @@ public class MilestoneManager : MonoBehaviour
         get
         {
             // MilestoneLevel is 1-based and must be at least 1, so level 1 maps to index 0.
-            int cm = SaveManager.Current.MilestoneLevel - 1;
+            int index = SaveManager.Current.MilestoneLevel - 1;
 
             // Past the last trophy this returns null, and claiming and reporting then do nothing.
-            if(cm >= Milestones.Count)
+            if(index >= Milestones.Count)
             {
                 return null;
             }
 
-            return Milestones[cm];
+            return Milestones[index];
         }
     }
 
