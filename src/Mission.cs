@@ -76,16 +76,16 @@ public class Mission
         }
         else if(rewardType == RewardType.Time)
         {
-            // tw is the ad-boost time still remaining, in seconds, or 0 when no boost runs. For
+            // adBoostSeconds is the ad-boost time still remaining, in seconds, or 0 when no boost runs. For
             // example, it is 600 if the boost ends ten minutes from now.
-            double tw = 0;
+            double adBoostSeconds = 0;
             if (SaveManager.Current.AdBoostEndTime > System.DateTime.Now)
             {
                 TimeSpan left = SaveManager.Current.AdBoostEndTime - System.DateTime.Now;
-                tw = left.TotalSeconds;
+                adBoostSeconds = left.TotalSeconds;
             }
             TimeSpan time = TimeSpan.FromSeconds(rewardAmount);
-            var offlineProgress = SingletonMonoBehaviour<Game>.Instance.UpdateOfflineTime(time, tw);
+            var offlineProgress = SingletonMonoBehaviour<Game>.Instance.UpdateOfflineTime(time, adBoostSeconds);
 
 			// The boost end moves earlier by the skipped time. The guard keeps the subtraction
 			// above DateTime.MinValue, since going below it throws.
