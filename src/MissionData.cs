@@ -83,8 +83,8 @@ public class MissionData
                 }
                 else
                 {
-                    BuildingType type = ResourceList<BuildingType, BuildingTypes>.ByName(buildingType);
-                    return SingletonMonoBehaviour<Game>.Instance.Incremental.GetBuildingOfType(type).ImprovementLevel >= amount;
+                    BuildingType building = ResourceList<BuildingType, BuildingTypes>.ByName(buildingType);
+                    return SingletonMonoBehaviour<Game>.Instance.Incremental.GetBuildingOfType(building).ImprovementLevel >= amount;
                 }
             }
         }
@@ -106,8 +106,8 @@ public class MissionData
 		}
         else if (type == MissionType.UseOfflineOffer)
         {
-            int taps = MissionsManager.Inst.GetAmount(MissionType.UseOfflineOffer);
-            return taps >= amount;
+            int uses = MissionsManager.Inst.GetAmount(MissionType.UseOfflineOffer);
+            return uses >= amount;
         }
 
         // Types without a branch here never complete.
