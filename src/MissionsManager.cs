@@ -41,33 +41,33 @@ public class MissionsManager : MonoBehaviour
         {
             // Dictionaries are written as a key array plus one field per key, named by prefix and
             // enum name; for example, "MissionEventTapUFO".
-            MissionKey[] keys = new MissionKey[missionEvents.Keys.Count];
-            MissionKey[] keys2 = new MissionKey[missionAmounts.Keys.Count];
+            MissionKey[] eventKeys = new MissionKey[missionEvents.Keys.Count];
+            MissionKey[] amountKeys = new MissionKey[missionAmounts.Keys.Count];
 
-            List<MissionData.MissionType> kList = new List<MissionData.MissionType>(missionEvents.Keys);
-            List<MissionData.MissionType> kList2 = new List<MissionData.MissionType>(missionAmounts.Keys);
+            List<MissionData.MissionType> eventTypes = new List<MissionData.MissionType>(missionEvents.Keys);
+            List<MissionData.MissionType> amountTypes = new List<MissionData.MissionType>(missionAmounts.Keys);
 
-            for (int i = 0; i < keys.Length; i++)
+            for (int i = 0; i < eventKeys.Length; i++)
             {
-                MissionKey key = new MissionKey() { key = kList[i] };
-                keys[i] = key;
+                MissionKey key = new MissionKey() { key = eventTypes[i] };
+                eventKeys[i] = key;
 
                 // Field names use the enum name while MissionKey stores its int. Renaming a member
                 // therefore loses its saved value, and reordering the enum remaps saved keys.
                 serializer.AddBool("MissionEvent" + key.key.ToString(), missionEvents[key.key]);
             }
 
-            for (int i = 0; i < keys2.Length; i++)
+            for (int i = 0; i < amountKeys.Length; i++)
             {
-                MissionKey key = new MissionKey(){ key = kList2[i] };
-                keys2[i] = key;
+                MissionKey key = new MissionKey(){ key = amountTypes[i] };
+                amountKeys[i] = key;
 
                 serializer.AddInt("MissionAmount" + key.key.ToString(), missionAmounts[key.key]);
             }
 
             // Add the arrays of serialized keys
-            serializer.AddArray<MissionKey>("MissionEventsKeys", keys );
-            serializer.AddArray<MissionKey>("MissionAmountsKeys", keys2);
+            serializer.AddArray<MissionKey>("MissionEventsKeys", eventKeys );
+            serializer.AddArray<MissionKey>("MissionAmountsKeys", amountKeys);
             serializer.AddList<BuildingData>("BuildingData", buildingData);
 
             serializer.AddInt("CurrentMission", currentMission);
@@ -81,19 +81,19 @@ public class MissionsManager : MonoBehaviour
             missionAmounts = new Dictionary<MissionData.MissionType, int>();
 
             // Get the list of keys from each table
-            MissionKey[] keys = deserializer.ReadArray<MissionKey>("MissionEventsKeys");
-            MissionKey[] keys2 = deserializer.ReadArray<MissionKey>("MissionAmountsKeys");
+            MissionKey[] eventKeys = deserializer.ReadArray<MissionKey>("MissionEventsKeys");
+            MissionKey[] amountKeys = deserializer.ReadArray<MissionKey>("MissionAmountsKeys");
 
-            for(int i=0; i<keys.Length; i++)
+            for(int i=0; i<eventKeys.Length; i++)
             {
-                MissionKey key = keys[i];
+                MissionKey key = eventKeys[i];
                 // A key whose field is missing reads as false here and as 0 for amounts.
                 missionEvents.Add(key.key, deserializer.ReadBool("MissionEvent" + key.key.ToString(), false ) );
             }
 
-            for (int i = 0; i < keys2.Length; i++)
+            for (int i = 0; i < amountKeys.Length; i++)
             {
-                MissionKey key = keys2[i];
+                MissionKey key = amountKeys[i];
                 missionAmounts.Add(key.key, deserializer.ReadInt("MissionAmount" + key.key.ToString(), 0 ) );
             }
 
@@ -434,14 +434,14 @@ public class MissionsManager : MonoBehaviour
 	{
 		var data = GetBuildingData(aBuilding);
 		++data.hold;
-		int value = data.hold;
+		int hold = data.hold;
 
 		// The any-building entry keeps the highest hold, not the sum. For example, A at 3 and B at
 		// 5 give 5.
 		data = GetBuildingData(string.Empty);
-		if(value > data.hold)
+		if(hold > data.hold)
 		{
-			data.hold = value;
+			data.hold = hold;
 		}
 
         MissionEvent(MissionData.MissionType.BuildingLevelHold);
