@@ -33,7 +33,7 @@ public class NotificationsByTimeSlots
         double accumulatedSeconds = 0.0;
         List<BuildingType> built = new List<BuildingType>();
         List<GenericResource> ageResources = new List<GenericResource>();
-        bool built2 = false;
+        bool dinoNotificationScheduled = false;
         bool nextAgeNotificationScheduled = false;
         int i = 0;
         // Boosts of five minutes or less get no reminder. Longer ones take the place of the
@@ -115,10 +115,10 @@ public class NotificationsByTimeSlots
                 if(built.Contains(buildingType))
                     continue;
                 IncrementalUpgrade upgrade = buildingType.IncrementalUpgrade;
-                Building b = incrementalState.GetBuildingOfType(buildingType);
-                if(b == null) {
+                Building building = incrementalState.GetBuildingOfType(buildingType);
+                if(building == null) {
                     // Types from index 7 need the moon, and types from index 11 also need Mars.
-                    if((bi < 7 || incrementalState.MoonAvailable)) {
+                    if(bi < 7 || incrementalState.MoonAvailable) {
                         if(bi < 11 || incrementalState.MarsAvailable) {
                             if(incrementalState.CanBuy(upgrade)) {
                                 thisLoopBuilt = true;
@@ -138,9 +138,9 @@ public class NotificationsByTimeSlots
             }
 
             // The dinosaur reminder is sent at most once and only in long-term slots.
-            if(!thisLoopBuilt && !built2) {
+            if(!thisLoopBuilt && !dinoNotificationScheduled) {
                 if(incrementalState.CanBuy(Dinos.List[0].IncrementalUpgrade)) {
-                    built2 = true;
+                    dinoNotificationScheduled = true;
                     thisLoopBuilt = true;
                     var notification_message = I2.Loc.ScriptLocalization.NotificationDinosaur;
                     registry.Add(new NotificationConfig {
