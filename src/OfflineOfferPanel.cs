@@ -43,15 +43,15 @@ public class OfflineOfferPanel : Panel
             if (itemToAdd.Amount <= 0)
                 continue;
 
-            var ta = Instantiate(Amount.gameObject, Amount.transform.position, Amount.transform.rotation, Amount.transform.parent).GetComponent<TextSource>();
-            ta.transform.SetSiblingIndex(insertionIndex++);
+            var row = Instantiate(Amount.gameObject, Amount.transform.position, Amount.transform.rotation, Amount.transform.parent).GetComponent<TextSource>();
+            row.transform.SetSiblingIndex(insertionIndex++);
 
-            ta.gameObject.SetActive(true);
-            generatedAmounts.Add(ta);
+            row.gameObject.SetActive(true);
+            generatedAmounts.Add(row);
 
-            ta.SetString("Currency", GuiHelper.CurrencySprite(itemToAdd.Currency));
-            ta.SetBigNum("Amount", itemToAdd.Amount);
-            ta.Apply();
+            row.SetString("Currency", GuiHelper.CurrencySprite(itemToAdd.Currency));
+            row.SetBigNum("Amount", itemToAdd.Amount);
+            row.Apply();
         }
 
         // Listeners are reset so Yes grants only the progress from the latest Show.
