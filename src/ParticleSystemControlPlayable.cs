@@ -41,7 +41,7 @@ public class ParticleSystemControlPlayable : PlayableBehaviour
             // In the editor, moving forward simulates only the time difference. Scrubbing back
             // restarts and simulates from zero up to the local time.
             if (localTime > particleSystem.time)
-                particleSystem.Simulate((float)(localTime - particleSystem.time), true);
+                particleSystem.Simulate(localTime - particleSystem.time, true);
             else
                 particleSystem.Simulate(localTime, true, true);
         }
