@@ -99,14 +99,14 @@ namespace Pomelo.Notifications {
 
 			// The delay is whole seconds from now, truncated toward zero; a past time gives a
 			// negative delay.
-			var config2 = new Prime31.AndroidNotificationConfiguration((long) (time - DateTime.Now) .TotalSeconds, Name, config .Message, config .Message);
-			config2 .largeIcon       = "ic_large_default";
-			config2 .smallIcon       = "ic_stat_default";
+			var androidConfig = new Prime31.AndroidNotificationConfiguration((long) (time - DateTime.Now) .TotalSeconds, Name, config .Message, config .Message);
+			androidConfig .largeIcon       = "ic_large_default";
+			androidConfig .smallIcon       = "ic_stat_default";
 			// Sound and vibration are on only when the notification's hour is 10 through 21.
-			config2 .sound = config2 .vibrate = NotificationSound(config .Time);
-			config2 .cancelsNotificationId = cancelId;
+			androidConfig .sound = androidConfig .vibrate = NotificationSound(config .Time);
+			androidConfig .cancelsNotificationId = cancelId;
 
-			int id = Prime31.EtceteraAndroid.scheduleNotification(config2);
+			int id = Prime31.EtceteraAndroid.scheduleNotification(androidConfig);
 			AndroidNotifications += id + ",";
 			return id;
         }
