@@ -32,13 +32,13 @@ namespace Pomelo.SceneLoader
             //This scene was loaded in the editor. Just resolve the request without loading again
             for(int i=0;i<unclaimedScenes.Count;i++) 
             {
-                var s = unclaimedScenes[i];
-                if(s.name == name)
+                var scene = unclaimedScenes[i];
+                if(scene.name == name)
                 {
                     // The method returns right after the removal, so changing the list does not
                     // disturb the loop.
-                    unclaimedScenes.Remove(s);
-                    resolveRequest(request, s);
+                    unclaimedScenes.Remove(scene);
+                    resolveRequest(request, scene);
                     return request;
                 }
             }
