@@ -272,9 +272,9 @@ namespace Pomelo.Serialization
         private T DeserializeOther<T>(T defaultValue = default) where T : IKeyBasedSerializable, new()
         {          
             var obj = new T();
-            var childDer = new KeyBasedDeserializer(deserializer);
-            obj.Deserialize(childDer);
-            deserializer.Offset = childDer.FinalOffset;
+            var childDeserializer = new KeyBasedDeserializer(deserializer);
+            obj.Deserialize(childDeserializer);
+            deserializer.Offset = childDeserializer.FinalOffset;
             return obj;
         }
 

@@ -113,11 +113,11 @@ namespace Pomelo.Serialization
                 var obj = serializables[i];
                 // Each element gets its own length prefix, which the reader treats as that
                 // object's total length.
-                var index2 = StartGroup();
+                var elementIndex = StartGroup();
                 // Sub Fields
 
                 obj.Serialize(this);
-                EndGroup(index2);
+                EndGroup(elementIndex);
             }
 
             EndGroup(index);
@@ -132,11 +132,11 @@ namespace Pomelo.Serialization
             for(int i=0;i<serializables.Length;i++)
             {
                 var obj = serializables[i];
-                var index2 = StartGroup();
+                var elementIndex = StartGroup();
                 // Sub Fields
 
                 obj.Serialize(this);
-                EndGroup(index2);
+                EndGroup(elementIndex);
             }
 
             EndGroup(index);
