@@ -80,16 +80,16 @@ public class PomeloScrollRect : ScrollRect
 	/// </summary>
 	private float TargetNormalizedPosition()
 	{
-		float num = float.MaxValue;
+		float closestDistance = float.MaxValue;
 		float result = 0f;
 		for (int i = 0; i < base.content.childCount; i++)
 		{
 			Transform child = base.content.GetChild(i);
 			Vector3 localPosition = base.transform.InverseTransformPoint(child.transform.position);
-			float num2 = Mathf.Abs(localPosition.x);
-			if (num2 < num)
+			float distance = Mathf.Abs(localPosition.x);
+			if (distance < closestDistance)
 			{
-				num = num2;
+				closestDistance = distance;
 				result = base.horizontalNormalizedPosition + base.transform.InverseTransformPoint(child.transform.position).x / base.content.sizeDelta.x;
 			}
 		}
