@@ -55,15 +55,15 @@ public class ResourceList<T, Ts> : ScriptableObject where T : ResourceType where
             return null;
         }
 
-        T list = null;
+        T item = null;
 
-        Dictionary.TryGetValue(name, out list);
+        Dictionary.TryGetValue(name, out item);
 
-        if(list == null) {
+        if(item == null) {
             Debug.LogError(typeof(Ts).Name + ".ByName: unknown " + name + "\n" + StackTraceUtility.ExtractStackTrace());
         }
 
-        return list;
+        return item;
     }
 
     /// <summary>

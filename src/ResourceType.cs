@@ -7,11 +7,11 @@ public class ResourceType
 	{
 		get
 		{
-			string text = I2.Loc.ScriptLocalization.Get(this.DisplayNameKey, true, 0, true, false, null, null);
+			string displayName = I2.Loc.ScriptLocalization.Get(this.DisplayNameKey, true, 0, true, false, null, null);
 			// A missing or empty translation falls back to Name.
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(displayName))
 			{
-				return text;
+				return displayName;
 			}
 			return this.Name;
 		}
