@@ -79,12 +79,12 @@ public class SaveManager
     public static SaveGame LoadLocal(){
         bool withError;
         if(File.Exists(SaveGamePath)) {
-            SaveGame ret = SaveGame.FromData(ReadRaw(), out withError);
+            SaveGame saveGame = SaveGame.FromData(ReadRaw(), out withError);
             if(withError)
-                ret = SaveGame.FromData(ReadRaw2(), out withError);
+                saveGame = SaveGame.FromData(ReadRaw2(), out withError);
             else if(!File.Exists(SaveGamePathBak))
                 File.Copy(SaveGamePath, SaveGamePathBak);
-            return ret;
+            return saveGame;
         }
         else if(File.Exists(SaveGamePath2)){
             return SaveGame.FromData(ReadRaw2(), out withError);
