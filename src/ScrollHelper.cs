@@ -94,8 +94,8 @@ public class ScrollHelper {
 		float delta = Mathf.Min(Mathf.Abs(value - target) / max, 1);
 		// Damping factor falls from 1 at the boundary to 0 at MaxOffset past it; for example, half
 		// of MaxOffset out gives (cos(pi/2)+1)/2 = 0.5.
-		float d = Mathf.Max((Mathf.Cos(delta * Mathf.PI) + 1) / 2, 0);
-		return value + diff * d;
+		float damping = Mathf.Max((Mathf.Cos(delta * Mathf.PI) + 1) / 2, 0);
+		return value + diff * damping;
 	}
 
 	Vector3 Elastic(Vector3 value, Vector3 target, Vector3 diff) {
@@ -123,12 +123,12 @@ public class ScrollHelper {
 		if (Horizontal) horizontal = AxisInertia(v => v.x, (v, x) => { v.x = x; return v; });
 		if (Vertical)   vertical   = AxisInertia(v => v.y, (v, y) => { v.y = y; return v; });
 
-		bool h = Horizontal;
-		bool ver = Vertical;
+		bool horizontalRunning = Horizontal;
+		bool verticalRunning = Vertical;
 		// Both axes advance once per frame until each axis enumerator finishes.
-		while (h || ver) {
-			if (h)   h   = horizontal.MoveNext();
-			if (ver) ver = vertical  .MoveNext();
+		while (horizontalRunning || verticalRunning) {
+			if (horizontalRunning) horizontalRunning = horizontal.MoveNext();
+			if (verticalRunning)   verticalRunning   = vertical  .MoveNext();
 
 			yield return null;
 		}
@@ -138,16 +138,16 @@ public class ScrollHelper {
 		float sign = Mathf.Sign(gett(vel));
 
 		if (gett(Offset) != gett(ClampedOffset) || gett(vel) * sign > InertiaStopSpeed) {
-			float d = -sign * Deacceleration;
+			float acceleration = -sign * Deacceleration;
 
 			while (gett(vel) * sign > InertiaStopSpeed) {
 				if (gett(Offset) != gett(ClampedOffset))
-					d *= OverScrollAccelMultiplier;
+					acceleration *= OverScrollAccelMultiplier;
 
 				if (gett(vel) * sign < 0)
 					vel = sett(vel, 0);
 				Offset = sett(Offset, gett(Offset) + gett(vel) * Time.deltaTime);
-				vel    = sett(vel, gett(vel) + d * Time.deltaTime);
+				vel    = sett(vel, gett(vel) + acceleration * Time.deltaTime);
 
 				yield return null;
 			}
@@ -160,12 +160,12 @@ public class ScrollHelper {
 		if (gett(Offset) != gett(ClampedOffset)) {
 			vel = sett(vel, 0);
 
-			float time = Time.time;
+			float bounceStart = Time.time;
 
 			float start = gett(Offset);
 			float target = gett(ClampedOffset);
-			while (Time.time - time < BounceTime) {
-				float t = Mathf.Min(1, (Time.time - time) / BounceTime);
+			while (Time.time - bounceStart < BounceTime) {
+				float t = Mathf.Min(1, (Time.time - bounceStart) / BounceTime);
 				t = Tween.CircEaseInOut(t, 0, 1, 1);
 				Offset = sett(Offset, Mathf.Lerp(start, target, t));
 
