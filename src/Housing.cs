@@ -9,7 +9,7 @@ public class Housing : MonoBehaviour
 	{
 		get
 		{
-			return GetHousing(SingletonMonoBehaviour<Game>.Instance.Incremental.LastUnlockedAge());
+			return GetHousing(Game.Instance.Incremental.LastUnlockedAge());
 		}
 	}
 
@@ -24,7 +24,7 @@ public class Housing : MonoBehaviour
 	{
 		while (true)
 		{
-			if (SingletonMonoBehaviour<Game>.Instance.Ready)
+			if (Game.Instance.Ready)
 			{
 				ShowCurrentHousing();
 				break;
@@ -35,24 +35,24 @@ public class Housing : MonoBehaviour
 
 	public void ShowCurrentHousing()
 	{
-		bool flag = false;
+		bool previousNextAgeLocked = false;
 		for (int i = 0; i < AgeHousing.Length; i++)
 		{
 			// Only the first housing whose next age is locked stays active. With ages 0 and 1
 			// unlocked and age 2 locked, only index 1 shows.
-			bool flag2 = i + 1 >= ResourceList<Age, Ages>.List.Length || !SingletonMonoBehaviour<Game>.Instance.Incremental.AgeUnlocked(ResourceList<Age, Ages>.List[i + 1]);
-			AgeHousing[i].SetActive(!flag && flag2);
-			flag = flag2;
+			bool nextAgeLocked = i + 1 >= ResourceList<Age, Ages>.List.Length || !Game.Instance.Incremental.AgeUnlocked(ResourceList<Age, Ages>.List[i + 1]);
+			AgeHousing[i].SetActive(!previousNextAgeLocked && nextAgeLocked);
+			previousNextAgeLocked = nextAgeLocked;
 		}
 	}
 
 	public GameObject GetHousing(Age age)
 	{
 		// Returns null when the age is absent or has no housing entry.
-		int num = System.Array.IndexOf(ResourceList<Age, Ages>.List, age);
-		if (num >= 0 && num < AgeHousing.Length)
+		int ageIndex = System.Array.IndexOf(ResourceList<Age, Ages>.List, age);
+		if (ageIndex >= 0 && ageIndex < AgeHousing.Length)
 		{
-			return AgeHousing[num];
+			return AgeHousing[ageIndex];
 		}
 		return null;
 	}
