@@ -19,7 +19,7 @@ public class IncrementalState : Pomelo.Serialization.IKeyBasedSerializable {
 	public IncrementalState() {
 		// Starts with one zero slot for each of the first 12 currency values. IncrementAmount and
 		// SetAmount do nothing for a currency without a slot.
-		for (int i = 0; i < 12; ++i) {
+		for (int i = 0; i < (int)IncrementalCurrency.Count; ++i) {
 			Amounts.Add(new IncrementalAmount((IncrementalCurrency) i, 0));
 		}
 	}
@@ -355,9 +355,9 @@ public class IncrementalState : Pomelo.Serialization.IKeyBasedSerializable {
 		}
 		for (int i = 0; i < Amounts.Count; ++i) {
 			if (Amounts[i].Currency == amount.Currency) {
-				IncrementalAmount a = Amounts[i];
-				a.Amount += amount.Amount;
-				Amounts[i] = a;
+				IncrementalAmount stored = Amounts[i];
+				stored.Amount += amount.Amount;
+				Amounts[i] = stored;
 				return;
 			}
 		}
@@ -428,7 +428,7 @@ public class IncrementalState : Pomelo.Serialization.IKeyBasedSerializable {
 				// Converts every currency into dollars before the tech is flagged. While Money is
 				// still locked, the conversion inside IncrementAmount does not apply, so each
 				// exchange lands in dollars as its own currency.
-				for (int i = 0; i < 12; ++i) {
+				for (int i = 0; i < (int)IncrementalCurrency.Count; ++i) {
 					Exchange(GetAmount((IncrementalCurrency) i), IncrementalCurrency.Dollars);
 				}
 			}
@@ -473,8 +473,7 @@ public class IncrementalState : Pomelo.Serialization.IKeyBasedSerializable {
 			// Points grow with the base-1.2 logarithm of income per second divided by the current
 			// multiplier, then divided by 30. For example, a ratio of 1.2^60 gives 60 / 30 = 2
 			// points, the least that CanPrestige accepts.
-			BigNum points = (BigNum) System.Math.Log(perSecond.Value / CurrentMultiplier.Value, 1.2) / 30;
-			return points;
+			return (BigNum) System.Math.Log(perSecond.Value / CurrentMultiplier.Value, 1.2) / 30;
 		}
 	}
 	
@@ -533,21 +532,21 @@ public class IncrementalState : Pomelo.Serialization.IKeyBasedSerializable {
 		// Update in two chunks, one affected by add boosts, one not
 		// Ad boosters only last for 24 hours, the game can be closed for 2 weeks, so we only care about the exact time in 24h or less (only update twice per offline second, no worries)
 
-		double lastReward = System.Math.Min(seconds, adBoostSeconds);
-		if (lastReward > 0) {
+		double chunkSeconds = System.Math.Min(seconds, adBoostSeconds);
+		if (chunkSeconds > 0) {
 			// The flag changes what CurrentMultiplier returns, so it must be set before
 			// UpdateMultipliers runs for each chunk.
 			applyAdMultiplier = true;
 			UpdateMultipliers();
-			Step(lastReward, ref change);
+			Step(chunkSeconds, ref change);
 		}
 
 		// This is the time left outside the boost. A negative boost length counts as no boost.
-		lastReward = seconds - System.Math.Max(adBoostSeconds, 0);
-		if (lastReward > 0) {
+		chunkSeconds = seconds - System.Math.Max(adBoostSeconds, 0);
+		if (chunkSeconds > 0) {
 			applyAdMultiplier = false;
 			UpdateMultipliers();
-			Step(lastReward, ref change);
+			Step(chunkSeconds, ref change);
 		}
 
 		if (change) {
@@ -562,9 +561,7 @@ public class IncrementalState : Pomelo.Serialization.IKeyBasedSerializable {
 	/// </summary>
 	private void UpdateMultipliers() {
 		AutoTapsPerSecond = 0;
-		double autoTapsPerSecondMultiplier;
-		BigNum currentMultiplier = CurrentMultiplier;
-		autoTapsPerSecondMultiplier = currentMultiplier.Value;
+		double autoTapsPerSecondMultiplier = CurrentMultiplier.Value;
 
 		TapsMultiplier = CurrentMultiplier;
 		
@@ -700,16 +697,16 @@ public class IncrementalState : Pomelo.Serialization.IKeyBasedSerializable {
 	
 	public BigNum CurrencyPerSecond {
 		get {
-			BigNum spirit = AmountToBaseCurrency(new IncrementalAmount(IncrementalCurrency.Taps, AutoTapsPerSecond));
+			BigNum total = AmountToBaseCurrency(new IncrementalAmount(IncrementalCurrency.Taps, AutoTapsPerSecond));
 			for (int i = 0; i < Buildings.Count; ++i) {
 				Building building = Buildings[i];
 				IncrementalAmount amount = building.GenerationPerPeriod(this);
 				// Output per period is turned into output per second, so the building's period
 				// must not be zero.
 				amount.Amount /= building.GenerationPeriod;
-				spirit += AmountToBaseCurrency(amount);
+				total += AmountToBaseCurrency(amount);
 			}
-			return spirit;
+			return total;
 		}
 	}
 	
