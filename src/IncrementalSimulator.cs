@@ -77,30 +77,30 @@ public class IncrementalSimulator
 
     var incremental = new IncrementalState();
 
-    int steps;
+    int stageCount;
 
     if (settings.useResetTime)
     {
       // There is one stage per reset point plus a final stage, which runs to Duration and writes
       // the save.
-      steps = settings.resetHours.Length + 1;
+      stageCount = settings.resetHours.Length + 1;
     }
     else
     {
-      steps = settings.resetValues.Length + 1;
+      stageCount = settings.resetValues.Length + 1;
     }
     
-    for ( int s = 0; s < steps; s++)
+    for ( int stage = 0; stage < stageCount; stage++)
     {
       var states = new List<State>();
 
       int sessionCount = 0;
 
-      if(settings.useResetTime && s < settings.resetHours.Length)
+      if(settings.useResetTime && stage < settings.resetHours.Length)
       {
         // The resetHours values go through FromDays, so 1.5 adds 36 hours from the current elapsed
         // time.
-        stopTime = elapsed + TimeSpan.FromDays(settings.resetHours[s]);
+        stopTime = elapsed + TimeSpan.FromDays(settings.resetHours[stage]);
       }
       else
       {
@@ -160,8 +160,8 @@ public class IncrementalSimulator
 
         // In value mode, a stage ends once the prestige multiplier reaches its reset value and
         // prestige is allowed. The last stage has no reset value and runs until Duration.
-        if(!settings.useResetTime && s < settings.resetValues.Length && 
-                    incremental.MultiplierForPrestigePoints(incremental.PrestigePointsGenerated) >= (BigNum)settings.resetValues[s] && incremental.CanPrestige())
+        if(!settings.useResetTime && stage < settings.resetValues.Length && 
+                    incremental.MultiplierForPrestigePoints(incremental.PrestigePointsGenerated) >= (BigNum)settings.resetValues[stage] && incremental.CanPrestige())
         {
           break;
         }
@@ -169,7 +169,7 @@ public class IncrementalSimulator
 
       var used = new HashSet<string>();
 
-      int shortsCount = 0;
+      int upgradeCount = 0;
 
       foreach (var state in states)
       {
@@ -178,12 +178,12 @@ public class IncrementalSimulator
         if (state.Upgrade.IsInvalid)
         {
           if(settings.debug)
-            Debug.Log(state.Time + " **end** " + shortsCount + " upgrades ");
-          shortsCount = 0;
+            Debug.Log(state.Time + " **end** " + upgradeCount + " upgrades ");
+          upgradeCount = 0;
         }
         else
         {
-          if( shortsCount == 0 && settings.debug )
+          if( upgradeCount == 0 && settings.debug )
             Debug.Log(state.Time + " **start** " + state.TotalCurrency );
           upgradeName = state.Upgrade.Type.ToString();
           if (upgradeName == "Tech")
@@ -205,7 +205,7 @@ public class IncrementalSimulator
 
         if(!state.Upgrade.IsInvalid)
         {
-          shortsCount += 1;
+          upgradeCount += 1;
         }
 
         // Every state adds a CSV row, including level-ups and session ends. The upgrade column is
@@ -216,7 +216,7 @@ public class IncrementalSimulator
 
       // If prestige is not allowed, no reset row is written and the next stage carries on from the
       // same state.
-      if (s < steps - 1)
+      if (stage < stageCount - 1)
       {
         if (incremental.CanPrestige())
         {
@@ -246,7 +246,7 @@ public class IncrementalSimulator
     Debug.Log("<color=#ffff00>############ END ############</color>");
   }
 
-  private static bool BuyBestUpgrade(Settings settings, TimeSpan timeSpan, IncrementalState incremental, List<State> states)
+  private static bool BuyBestUpgrade(Settings settings, TimeSpan elapsed, IncrementalState incremental, List<State> states)
   {
     UpgradeResult best = null;
     foreach (var upgrade in PossibleUpgrades(incremental))
@@ -291,7 +291,7 @@ public class IncrementalSimulator
       // A zero-length update refreshes the derived rates, so the recorded row shows the values
       // after the purchase.
       incremental.Update(0, 0);
-      states.Add(new State { Time = timeSpan, TotalCurrency = incremental.CurrencyTotal, CurrencyPerSecond = incremental.CurrencyPerSecond, AutoTapsPerSecond = incremental.AutoTapsPerSecond, TapsMultiplier = incremental.TapsMultiplier, Upgrade = best.Upgrade, UpgradeCost = cost });
+      states.Add(new State { Time = elapsed, TotalCurrency = incremental.CurrencyTotal, CurrencyPerSecond = incremental.CurrencyPerSecond, AutoTapsPerSecond = incremental.AutoTapsPerSecond, TapsMultiplier = incremental.TapsMultiplier, Upgrade = best.Upgrade, UpgradeCost = cost });
       return true;
     }
     return false;
@@ -398,7 +398,7 @@ public class IncrementalSimulator
       var sourceCurrency = (IncrementalCurrency)c;
       for (int s = 0; s < attempts.Length; s++) {
         var amount = incremental.GetAmount(sourceCurrency);
-        amount.Amount = amount.Amount * (BigNum)(double)attempts[s];
+        amount.Amount = amount.Amount * (BigNum)attempts[s];
         incremental.Exchange(amount, price.Currency);
         if (incremental.CanBuy(upgrade)) {
           incremental.Buy(upgrade);
@@ -418,7 +418,7 @@ public class IncrementalSimulator
   {
     // This is pixels per simulated minute. For example, a texture 1040 wide over 30 days gives
     // 1000 / 43200, about 0.023.
-    var scale = (float)(texture.width - 2 * MARGIN) / (float)(days * 24 * 60);
+    var scale = (float)(texture.width - 2 * MARGIN) / (days * 24 * 60);
     var used = new HashSet<string>();
     foreach (var state in states)
     {
@@ -435,8 +435,8 @@ public class IncrementalSimulator
       if ((state.Upgrade.Type == IncrementalUpgradeType.Building) && used.Contains(upgradeName))
         continue;
       used.Add(upgradeName);
-      // The 20 equals MARGIN, so the first minute sits at the left margin.
-      var x = 20 + Mathf.RoundToInt(scale * (float)state.Time.TotalMinutes);
+      // The first minute sits at the left margin.
+      var x = MARGIN + Mathf.RoundToInt(scale * (float)state.Time.TotalMinutes);
       DrawLine(texture, x, texture.height / 2 - MARKER_HALF_HEIGHT, x, texture.height / 2 + MARKER_HALF_HEIGHT, COLORS[(int)state.Upgrade.Type]);
     }
   }
