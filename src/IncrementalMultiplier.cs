@@ -16,21 +16,21 @@ public class IncrementalMultiplier {
 	/// Any other Power returns Base unchanged and unfloored.
 	/// </summary>
 	public BigNum Value(IncrementalState state) {
-		BigNum bignum = Base;
+		BigNum result = Base;
 		switch (Power) {
 			case IncrementalMultiplierPower.DinoCount:
 				// Raises Base to the count of other creatures owned, never below zero: Base 2 with
 				// 4 creatures gives 2^3 = 8, and with 0 or 1 creature gives 2^0 = 1. Results are
 				// floored.
-				bignum = (bignum ^ (BigNum)(double)Math.Max(0, state.DinosTotal - 1)).Floor();
+				result = (result ^ (BigNum)Math.Max(0, state.DinosTotal - 1)).Floor();
 				break;
 			case IncrementalMultiplierPower.DinoCountMinOne:
 				// Exponent is at least 1, so owning 0, 1 or 2 creatures all yield Base itself
 				// (floored); Base 3 with 5 creatures gives 3^4 = 81.
-				bignum = (bignum ^ (BigNum)(double)Math.Max(1, state.DinosTotal - 1)).Floor();
+				result = (result ^ (BigNum)Math.Max(1, state.DinosTotal - 1)).Floor();
 				break;
 		}
-		return bignum;
+		return result;
 	}
 
 	/// <summary>
