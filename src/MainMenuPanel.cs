@@ -25,7 +25,7 @@ public class MainMenuPanel : Panel
     {
         base.Start();
 
-        SingletonMonoBehaviour<Game>.Instance.StartCoroutine(Setup());
+        Game.Instance.StartCoroutine(Setup());
         VisitShopForGiftTutorial.SetActive(false);
 
         Debug.Log("进入游戏主界面");
@@ -36,12 +36,12 @@ public class MainMenuPanel : Panel
     /// on Game's coroutine host, so deactivating this panel does not stop it.
     /// </summary>
     IEnumerator Setup() {
-        while (!SingletonMonoBehaviour<Game>.Instance.Ready)
+        while (!Game.Instance.Ready)
             yield return null;
 
         var otherButtons = new MainMenuButton[]
         {
-            Settings, Shop, this.AdBoost, Gui.Views.TopBar.DinoButton, Gui.Views.TopBar.MissionsButton
+            Settings, Shop, AdBoost, Gui.Views.TopBar.DinoButton, Gui.Views.TopBar.MissionsButton
         };
 
         // All three buttons share one array, which also holds the two top bar buttons.
@@ -67,27 +67,27 @@ public class MainMenuPanel : Panel
         {
             lastUpdate = Time.realtimeSinceStartup;
 
-            TimeSpan currentTime = SaveManager.Current.AdBoostEndTime - DateTime.Now;
-            if (currentTime < TimeSpan.Zero)
-                currentTime = TimeSpan.Zero;
+            TimeSpan timeLeft = SaveManager.Current.AdBoostEndTime - DateTime.Now;
+            if (timeLeft < TimeSpan.Zero)
+                timeLeft = TimeSpan.Zero;
             // Truncates to whole seconds: 65.8 s shows as 65 s.
-            currentTime = new TimeSpan(currentTime.Ticks - (currentTime.Ticks % TimeSpan.TicksPerSecond));
+            timeLeft = new TimeSpan(timeLeft.Ticks - (timeLeft.Ticks % TimeSpan.TicksPerSecond));
 
-            AdBoostTimer.SetTimeSpan("Time", currentTime);
+            AdBoostTimer.SetTimeSpan("Time", timeLeft);
             AdBoostTimer.Apply();
 
             // The boost is offered only when no boost is left, an ad is available and the start
             // tutorial is done.
-            bool inVr = currentTime == TimeSpan.Zero &&
-                SingletonMonoBehaviour<AdManager>.Instance.VRAvailable &&
+            bool offerBoost = timeLeft == TimeSpan.Zero &&
+                AdManager.Instance.VRAvailable &&
                 SaveManager.Current.StartTutorialComplete;
-            if (inVr && AdBoostTimeline.state != PlayState.Playing)
+            if (offerBoost && AdBoostTimeline.state != PlayState.Playing)
             {
                 if (AdBoostGlow)
                     AdBoostGlow.SetActive(true);
                 AdBoostTimeline.Play();
             }
-            else if (!inVr)
+            else if (!offerBoost)
             {
                 // Also stops a timeline that is not playing but has moved off time zero.
                 if (AdBoostTimeline.state == PlayState.Playing || AdBoostTimeline.time != 0)
