@@ -87,7 +87,7 @@ public class Game : SingletonMonoBehaviour<Game>
         }
         yield return batch.WaitUntilDone();
 
-        yield return SingletonMonoBehaviour<SceneLoader>.Instance.LoadSceneUnique(SceneLoader.Context.Game, save.CurrentWorld, WorldLoaded).WaitUntilDone();
+        yield return SceneLoader.Instance.LoadSceneUnique(SceneLoader.Context.Game, save.CurrentWorld, WorldLoaded).WaitUntilDone();
         SpawnWorld();
         Gui.Views.BuildingStats.Generate();
         Incremental.OnChange?.Invoke();
@@ -393,7 +393,7 @@ public class Game : SingletonMonoBehaviour<Game>
         }
 
         Ready = false;
-        SceneLoader loader = SingletonMonoBehaviour<SceneLoader>.Instance;
+        SceneLoader loader = SceneLoader.Instance;
         yield return loader.UnloadSceneAsync(SceneLoader.Context.Game, World.gameObject.scene);
         yield return loader.LoadSceneUnique(SceneLoader.Context.Game, world, WorldLoaded).WaitUntilDone();
 

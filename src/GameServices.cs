@@ -18,7 +18,7 @@ public static class GameServices
         {
             if (success)
             {
-                SingletonMonoBehaviour<AchievementManager>.Instance.ReportAllAchieved();
+                AchievementManager.Instance.ReportAllAchieved();
             }
 
             onDone();
