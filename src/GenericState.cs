@@ -19,10 +19,10 @@ public class GenericState : IKeyBasedSerializable {
 	}
 
 	public GenericState Clone() {
-		var o = new GenericState();
-		o.Name = Name;
-		o.Unlocked = Unlocked;
-		return o;
+		var result = new GenericState();
+		result.Name = Name;
+		result.Unlocked = Unlocked;
+		return result;
 	}
 
 	public void Serialize(KeyBasedSerializer serializer) {

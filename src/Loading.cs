@@ -12,12 +12,12 @@ public class Loading : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
-	static IEnumerator FadeOut(CanvasGroup canvasGroup, float d)
+	static IEnumerator FadeOut(CanvasGroup canvasGroup, float duration)
 	{
 		// Real time keeps the fade running even when timeScale is zero.
-		var now = Time.realtimeSinceStartup;
-		while ((Time.realtimeSinceStartup - now) < d) {
-			var a = 1 - (Time.realtimeSinceStartup - now) / d;
+		var start = Time.realtimeSinceStartup;
+		while ((Time.realtimeSinceStartup - start) < duration) {
+			var a = 1 - (Time.realtimeSinceStartup - start) / duration;
 			canvasGroup.alpha = Tween.CubicEaseOut(a, 0, 1);
 			yield return null;
 		}

@@ -9,12 +9,12 @@ public class MaterialBackup : MonoBehaviour
     public static void RestoreAll(GameObject go)
     {
         Renderer[] renderers = go.GetComponentsInChildren<Renderer>(true);
-        foreach (Renderer r in renderers)
+        foreach (Renderer renderer in renderers)
         {
-            MaterialBackup mb = r.GetComponent<MaterialBackup>();
-            if (mb != null)
+            MaterialBackup backup = renderer.GetComponent<MaterialBackup>();
+            if (backup != null)
             {
-                r.material = mb.PreviousMaterial;
+                renderer.material = backup.PreviousMaterial;
             }
         }
     }
@@ -23,13 +23,13 @@ public class MaterialBackup : MonoBehaviour
 
     public static void Backup(Renderer renderer)
     {
-        MaterialBackup mb = renderer.GetComponent<MaterialBackup>();
-        if (mb == null)
+        MaterialBackup backup = renderer.GetComponent<MaterialBackup>();
+        if (backup == null)
         {
-            mb = renderer.gameObject.AddComponent<MaterialBackup>();
+            backup = renderer.gameObject.AddComponent<MaterialBackup>();
         }
         // A repeated Backup overwrites the stored material, so RestoreAll brings back the most
         // recent one.
-        mb.PreviousMaterial = renderer.sharedMaterial;
+        backup.PreviousMaterial = renderer.sharedMaterial;
     }
 }

@@ -44,8 +44,8 @@ public class MilestoneDef
     {
         get
         {
-			string text = I2.Loc.ScriptLocalization.Get("Milestone" + Type.ToString());
-			if (string.IsNullOrEmpty(text))
+			string localized = I2.Loc.ScriptLocalization.Get("Milestone" + Type.ToString());
+			if (string.IsNullOrEmpty(localized))
 			{
 				Debug.LogError("Localized text not found for milestone " + Type);
 				return Type.ToString()+" "+Target;
@@ -54,7 +54,7 @@ public class MilestoneDef
 			{
 				// "{C}" in the localized text becomes Target; for example, "Tap {C} times" with
 				// Target 50 reads "Tap 50 times".
-				return text.Replace("{C}", Target.ToString());
+				return localized.Replace("{C}", Target.ToString());
 			}
         }
     }
