@@ -183,7 +183,7 @@ public class AdBoostPanel : Panel
 
 			if (this.BuyAudio)
 			{
-				this.BuyAudio.Play(AudioManager.GetSource(SingletonMonoBehaviour<Gui>.Instance.gameObject));
+				this.BuyAudio.Play(AudioManager.GetSource(Gui.Instance.gameObject));
 			}
 		}
 		else
@@ -192,7 +192,7 @@ public class AdBoostPanel : Panel
 
 			if (this.NotEnoughAudio)
 			{
-				this.NotEnoughAudio.Play(AudioManager.GetSource(SingletonMonoBehaviour<Gui>.Instance.gameObject));
+				this.NotEnoughAudio.Play(AudioManager.GetSource(Gui.Instance.gameObject));
 			}
 		}
 	}

@@ -71,8 +71,8 @@ public class Mission
         }
         else if(rewardType == RewardType.SoftCurrency)
         {
-            SingletonMonoBehaviour<Game>.Instance.Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, rewardAmount));
-            SingletonMonoBehaviour<Game>.Instance.SaveIncremental();
+            Game.Instance.Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, rewardAmount));
+            Game.Instance.SaveIncremental();
         }
         else if(rewardType == RewardType.Time)
         {
@@ -85,7 +85,7 @@ public class Mission
                 adBoostSeconds = left.TotalSeconds;
             }
             TimeSpan time = TimeSpan.FromSeconds(rewardAmount);
-            var offlineProgress = SingletonMonoBehaviour<Game>.Instance.UpdateOfflineTime(time, adBoostSeconds);
+            var offlineProgress = Game.Instance.UpdateOfflineTime(time, adBoostSeconds);
 
 			// The boost end moves earlier by the skipped time. The guard keeps the subtraction
 			// above DateTime.MinValue, since going below it throws.
@@ -96,7 +96,7 @@ public class Mission
 
 			// Both the save and the incremental state are written before the result is shown.
 			SaveManager.Save();
-			SingletonMonoBehaviour<Game>.Instance.SaveIncremental();
+			Game.Instance.SaveIncremental();
 
 			Gui.Views.Timewarp.Push(offlineProgress);
         }

@@ -54,7 +54,7 @@ public class MissionData
             }
             else
             {
-                return SingletonMonoBehaviour<Game>.Instance.Incremental.DinosTotal >= amount;
+                return Game.Instance.Incremental.DinosTotal >= amount;
             }
         }
         else if (type == MissionType.SharePhoto)
@@ -84,7 +84,7 @@ public class MissionData
                 else
                 {
                     BuildingType building = ResourceList<BuildingType, BuildingTypes>.ByName(buildingType);
-                    return SingletonMonoBehaviour<Game>.Instance.Incremental.GetBuildingOfType(building).ImprovementLevel >= amount;
+                    return Game.Instance.Incremental.GetBuildingOfType(building).ImprovementLevel >= amount;
                 }
             }
         }
@@ -122,7 +122,7 @@ public class MissionData
         // With no buildings the result is 0.
         int max = 0;
         
-        foreach(var building in SingletonMonoBehaviour<Game>.Instance.Incremental.Buildings)
+        foreach(var building in Game.Instance.Incremental.Buildings)
         {
             if(building.ImprovementLevel > max)
             {

@@ -16,7 +16,7 @@ public class MissionsMenuPanel : Panel
     {
         base.Start();
 
-        SingletonMonoBehaviour<Game>.Instance.StartCoroutine(Init());
+        Game.Instance.StartCoroutine(Init());
     }
 
     /// <summary>
@@ -24,7 +24,7 @@ public class MissionsMenuPanel : Panel
     /// </summary>
     IEnumerator Init()
     {
-        while (!SingletonMonoBehaviour<Game>.Instance.Ready)
+        while (!Game.Instance.Ready)
             yield return null;
 
         MissionsManager.Inst.onNewMission += UpdateMissionContent;

@@ -71,7 +71,7 @@ public class OfflineOfferPanel : Panel
         {
             for (int i = 0; i < progress.Diff.Count; ++i)
             {
-                SingletonMonoBehaviour<Game>.Instance.Incremental.IncrementAmount(progress.Diff[i]);
+                Game.Instance.Incremental.IncrementAmount(progress.Diff[i]);
             }
         }
 

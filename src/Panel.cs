@@ -32,7 +32,7 @@ public class Panel : GuiView
     {
         base.Update();
 
-        if (!SingletonMonoBehaviour<Game>.Instance.Ready)
+        if (!Game.Instance.Ready)
             return;
 
         float desiredAlpha = 1f;
@@ -65,12 +65,12 @@ public class Panel : GuiView
 
     public void Push()
     {
-        SingletonMonoBehaviour<Gui>.Instance.PushPanel(this);
+        Gui.Instance.PushPanel(this);
     }
 
     public void Pop()
     {
-        SingletonMonoBehaviour<Gui>.Instance.PopPanel(this);
+        Gui.Instance.PopPanel(this);
         // onPop fires after Gui's PopPanel returns.
         if (onPop != null)
             onPop();

@@ -43,13 +43,13 @@ public class SettingsPanel : Panel
             // The saved flag is set before UpdateMusicAndSFX runs.
             Music.Toggle = !Music.Toggle;
             SaveManager.Current.Music = Music.Toggle;
-            SingletonMonoBehaviour<Game>.Instance.UpdateMusicAndSFX();
+            Game.Instance.UpdateMusicAndSFX();
         });
         SFX.Toggle = SaveManager.Current.SFX;
         SFX.onClick.AddListener(() => {
             SFX.Toggle = !SFX.Toggle;
             SaveManager.Current.SFX = SFX.Toggle;
-            SingletonMonoBehaviour<Game>.Instance.UpdateMusicAndSFX();
+            Game.Instance.UpdateMusicAndSFX();
         });
 
         Debug.Log("SettingsPanel界面 设置隐藏googleplay登录");

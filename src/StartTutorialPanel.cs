@@ -60,29 +60,29 @@ public class StartTutorialPanel : Panel
 
         TapTheWorld.SetActive(true);
         BuyFarm.gameObject.SetActive(false);
-        while (SingletonMonoBehaviour<Game>.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount == 0)
+        while (Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount == 0)
         {
             yield return null;
         }
 
         Play("TapText");
         TapTheWorldText.SetLocalizedKey("TapTheWorldAgain");
-        while (SingletonMonoBehaviour<Game>.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount == 1)
+        while (Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount == 1)
         {
             yield return null;
         }
  
         Play("TapText");
         TapTheWorldText.SetLocalizedKey("TapTheWorldAgainAndAgain");
-        while (SingletonMonoBehaviour<Game>.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount < GameVars.DinoCosts[0].Amount
-            && SingletonMonoBehaviour<Game>.Instance.Incremental.DinosTotal == 0)
+        while (Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount < GameVars.DinoCosts[0].Amount
+            && Game.Instance.Incremental.DinosTotal == 0)
         {
             yield return null;
         }
 
         TapTheWorld.SetActive(false);
 
-        while (SingletonMonoBehaviour<Game>.Instance.Incremental.DinosTotal == 0)
+        while (Game.Instance.Incremental.DinosTotal == 0)
         {
             yield return null;
         }
@@ -94,26 +94,26 @@ public class StartTutorialPanel : Panel
         }
 
         BuyFarm.gameObject.SetActive(true);
-        while (SingletonMonoBehaviour<Game>.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName("Workplace1")) == null) 
+        while (Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName("Workplace1")) == null) 
         {
             yield return null;
         }
 
         BuyFarm.gameObject.SetActive(false);
-        Building building = SingletonMonoBehaviour<Game>.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName("Workplace1"));
+        Building building = Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName("Workplace1"));
         BuildingHUDStats buildingHUD = Gui.Views.BuildingStats.GetBuildingHud(building);
-        SingletonMonoBehaviour<Game>.Instance.WorldCamera.LookAt(buildingHUD.BuildingBehaviour.transform.position + GameVars.BuildingCenterOffset);
+        Game.Instance.WorldCamera.LookAt(buildingHUD.BuildingBehaviour.transform.position + GameVars.BuildingCenterOffset);
         
-        SingletonMonoBehaviour<Game>.Instance.WorldCamera.Distance = 100;
-        SingletonMonoBehaviour<Game>.Instance.WorldCamera.TransitionFromCustom(SingletonMonoBehaviour<Game>.Instance.WorldCamera.CustomFollow, CameraTransitionTime);
+        Game.Instance.WorldCamera.Distance = 100;
+        Game.Instance.WorldCamera.TransitionFromCustom(Game.Instance.WorldCamera.CustomFollow, CameraTransitionTime);
 
         while (Gui.Views.BuildingCreate.Visible)
         {
             yield return null;
         }
 
-        SingletonMonoBehaviour<Game>.Instance.WorldCamera.EnableDrag = false;
-        SingletonMonoBehaviour<Game>.Instance.WorldCamera.EnableZoom = false;
+        Game.Instance.WorldCamera.EnableDrag = false;
+        Game.Instance.WorldCamera.EnableZoom = false;
         Play("BuildingStats1");
         while (!m_Next)
         {
@@ -133,8 +133,8 @@ public class StartTutorialPanel : Panel
         {
             yield return null;
         }
-        SingletonMonoBehaviour<Game>.Instance.WorldCamera.EnableDrag = true;
-        SingletonMonoBehaviour<Game>.Instance.WorldCamera.EnableZoom = true;
+        Game.Instance.WorldCamera.EnableDrag = true;
+        Game.Instance.WorldCamera.EnableZoom = true;
 
         buildingHUD.TapTutorial.SetActive(true);
         while (building.ImprovementLevel < 2)
@@ -159,10 +159,10 @@ public class StartTutorialPanel : Panel
     {
         base.Update();
 
-        if (!SingletonMonoBehaviour<Game>.Instance.Ready)
+        if (!Game.Instance.Ready)
             return;
 
-        Vector3 pos = SingletonMonoBehaviour<Game>.Instance.World.BuildingSites[0].Content.transform.position;
+        Vector3 pos = Game.Instance.World.BuildingSites[0].Content.transform.position;
         BuyFarm.Position(pos);
     }
 

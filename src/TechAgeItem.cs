@@ -64,8 +64,8 @@ public class TechAgeItem : GuiView
         List.SetActive(false);
         ItemTemplate.gameObject.SetActive(false);
 
-        SingletonMonoBehaviour<Game>.Instance.Incremental.OnChange -= UpdateState;
-        SingletonMonoBehaviour<Game>.Instance.Incremental.OnChange += UpdateState;
+        Game.Instance.Incremental.OnChange -= UpdateState;
+        Game.Instance.Incremental.OnChange += UpdateState;
 
         Gui.Views.DinoCamera.onHide += UpdateTutorialState;
         Gui.Views.DinoCamera.onShow += UpdateTutorialState;
@@ -91,7 +91,7 @@ public class TechAgeItem : GuiView
 
     public void ToggleList(bool active)
     {
-        if (active && SingletonMonoBehaviour<Game>.Instance.Incremental.AgeUnlocked(Age))
+        if (active && Game.Instance.Incremental.AgeUnlocked(Age))
         {
             Play("Intro");
             List.SetActive(true);
@@ -117,8 +117,8 @@ public class TechAgeItem : GuiView
         if (!gameObject.activeInHierarchy)
             return;
 
-        bool unlocked = SingletonMonoBehaviour<Game>.Instance.Incremental.AgeUnlocked(Age);
-        bool nextUnlocked = SingletonMonoBehaviour<Game>.Instance.Incremental.NextAgeUnlocked(Age);
+        bool unlocked = Game.Instance.Incremental.AgeUnlocked(Age);
+        bool nextUnlocked = Game.Instance.Incremental.NextAgeUnlocked(Age);
 
         Toggle.interactable = unlocked;
 
@@ -139,12 +139,12 @@ public class TechAgeItem : GuiView
         {
             if (tech.Age == Age.Name)
             {
-                if (SingletonMonoBehaviour<Game>.Instance.Incremental.CanBuy(tech.IncrementalUpgrade))
+                if (Game.Instance.Incremental.CanBuy(tech.IncrementalUpgrade))
                 {
                     canBuy = true;
                 }
 
-                if (SingletonMonoBehaviour<Game>.Instance.Incremental.IsTechUnlocked(tech.Name))
+                if (Game.Instance.Incremental.IsTechUnlocked(tech.Name))
                 {
                     techCount++;
                 }

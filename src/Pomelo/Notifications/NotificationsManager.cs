@@ -26,7 +26,7 @@ namespace Pomelo.Notifications
             }
             else
             {
-                if (SingletonMonoBehaviour<Game>.Instance.Ready)
+                if (Game.Instance.Ready)
                 {
                     LocalNotifications.ReScheduleAll();
                 }

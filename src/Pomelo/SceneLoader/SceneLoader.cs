@@ -269,7 +269,7 @@ namespace Pomelo.SceneLoader
 
             public Request AddScene(string name, Action<GameObject> callback = null)
             {
-                Request request = SingletonMonoBehaviour<SceneLoader>.Instance.LoadScene(Context, name, callback);
+                Request request = SceneLoader.Instance.LoadScene(Context, name, callback);
                 requests.Add(request);
                 return request;
             }

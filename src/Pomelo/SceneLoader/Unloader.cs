@@ -22,7 +22,7 @@ namespace Pomelo.SceneLoader
         {
             if(SingletonMonoBehaviour<SceneLoader>.HasInstance())
             {
-                SingletonMonoBehaviour<SceneLoader>.Instance.StartCoroutine(SingletonMonoBehaviour<SceneLoader>.Instance.UnloadSceneAsync(Context, originalScene));
+                SceneLoader.Instance.StartCoroutine(SceneLoader.Instance.UnloadSceneAsync(Context, originalScene));
             }
         }
     }
