@@ -38,7 +38,7 @@ public class Building : IKeyBasedSerializable {
 
 	public BuildingType BuildingType {
 		get {
-			return ResourceList<BuildingType, BuildingTypes>.ByName(BuildingTypeName);
+			return BuildingTypes.ByName(BuildingTypeName);
 		}
 	}
 

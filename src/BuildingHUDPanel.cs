@@ -45,7 +45,7 @@ public class BuildingHUDPanel : Panel
 		for (int i = 0; i < Game.Instance.World.BuildingSites.Length; i++)
 		{
 			BuildingSite site = Game.Instance.World.BuildingSites[i];
-			BuildingType type = ResourceList<BuildingType, BuildingTypes>.ByName(site.BuildingType);
+			BuildingType type = BuildingTypes.ByName(site.BuildingType);
 			Building building = Game.Instance.Incremental.GetBuildingOfType(type);
 
 			if (building != null)

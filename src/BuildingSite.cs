@@ -28,7 +28,7 @@ public class BuildingSite : MonoBehaviour
 
     public virtual void Start()
     {
-        BuildButton.Setup(this, ResourceList<BuildingType, BuildingTypes>.ByName(BuildingType));
+        BuildButton.Setup(this, BuildingTypes.ByName(BuildingType));
     }
 
 
@@ -53,7 +53,7 @@ public class BuildingSite : MonoBehaviour
         }
 
         BuildingBehaviour = go.GetComponent<BuildingBehaviour>();
-        BuildingBehaviour.Setup(this, Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(BuildingType)));
+        BuildingBehaviour.Setup(this, Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName(BuildingType)));
 
         go.transform.parent = Content.transform;
         go.transform.localPosition = Vector3.zero;

@@ -27,7 +27,7 @@ public class DinoListPanel : Panel
         while (!Game.Instance.Ready)
             yield return null;
 
-        var dinos = ResourceList<Dino, Dinos>.List;
+        var dinos = Dinos.List;
         for (var i = 0; i < dinos.Length; ++i)
         {
             var dino = dinos[i];
@@ -97,7 +97,7 @@ public class DinoListPanel : Panel
         if (!gameObject.activeInHierarchy)
             return;
 
-        var price = Game.Instance.Incremental.GetPrice(ResourceList<Dino, Dinos>.List[0].IncrementalUpgrade);
+        var price = Game.Instance.Incremental.GetPrice(Dinos.List[0].IncrementalUpgrade);
         NewDinoPrice.SetString("Currency", GuiHelper.CurrencySprite(price.Currency));
         NewDinoPrice.SetBigNum("Amount", price.Amount);
     }

@@ -14,7 +14,7 @@ public class DinoState : IKeyBasedSerializable {
 
 	public Dino Dino {
 		get {
-			return ResourceList<Dino, Dinos>.ByName(Name);
+			return Dinos.ByName(Name);
 		}
 	}
 

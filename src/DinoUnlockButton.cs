@@ -28,7 +28,7 @@ public class DinoUnlockButton : BuildingHUDBase
 
     public void UpdateState()
     {
-        var canBuy = Game.Instance.Incremental.CanBuy(ResourceList<Dino, Dinos>.List[0].IncrementalUpgrade);
+        var canBuy = Game.Instance.Incremental.CanBuy(Dinos.List[0].IncrementalUpgrade);
         if (canBuy)
         {
             if (!Visible)
@@ -37,7 +37,7 @@ public class DinoUnlockButton : BuildingHUDBase
             Tutorial.SetActive(Game.Instance.Incremental.DinosTotal == 0);
 
             Update();
-            var price = Game.Instance.Incremental.GetPrice(ResourceList<Dino, Dinos>.List[0].IncrementalUpgrade);
+            var price = Game.Instance.Incremental.GetPrice(Dinos.List[0].IncrementalUpgrade);
             DinoCost.SetString("Currency", GuiHelper.CurrencySprite(price.Currency));
             DinoCost.SetBigNum("Amount", price.Amount);
             DinoCost.Apply();

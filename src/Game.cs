@@ -67,15 +67,15 @@ public class Game : SingletonMonoBehaviour<Game>
         DinoAnalytics.RegisterOfflineTimeEvent(progress.TimeSpan);
 
         List<string> scenes = new List<string>();
-        foreach (BuildingType type in ResourceList<BuildingType, BuildingTypes>.List)
+        foreach (BuildingType type in BuildingTypes.List)
         {
             AddUnique(scenes, type.SceneName);
         }
-        foreach (Dino dino in ResourceList<Dino, Dinos>.List)
+        foreach (Dino dino in Dinos.List)
         {
             AddUnique(scenes, dino.SceneName);
         }
-        foreach (GenericResource resource in ResourceList<GenericResource, GenericResources>.List)
+        foreach (GenericResource resource in GenericResources.List)
         {
             AddUnique(scenes, resource.SceneName);
         }
@@ -239,7 +239,7 @@ public class Game : SingletonMonoBehaviour<Game>
         for (int i = 0; i < World.BuildingSites.Length; i++)
         {
             BuildingSite site = World.BuildingSites[i];
-            if (Incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(site.BuildingType)) != null)
+            if (Incremental.GetBuildingOfType(BuildingTypes.ByName(site.BuildingType)) != null)
             {
                 site.SpawnInstant();
             }
@@ -300,7 +300,7 @@ public class Game : SingletonMonoBehaviour<Game>
     /// </summary>
     GenericStateBehaviour SpawnGeneric(GenericStateWorldObject worldObject)
     {
-        GenericResource resource = ResourceList<GenericResource, GenericResources>.ByName(worldObject.ResourceName);
+        GenericResource resource = GenericResources.ByName(worldObject.ResourceName);
         GameObject go = Instantiate(prefabs[resource.SceneName]);
         go.name = resource.SceneName;
         go.transform.SetParent(worldObject.Content, false);
@@ -313,7 +313,7 @@ public class Game : SingletonMonoBehaviour<Game>
     /// </summary>
     public void BuyDino()
     {
-        Dino[] dinos = ResourceList<Dino, Dinos>.List;
+        Dino[] dinos = Dinos.List;
         int index = (SaveManager.Current.LastDinoIndex + 1) % dinos.Length;
         IncrementalUpgrade upgrade = dinos[index].IncrementalUpgrade;
         if (!Incremental.CanBuy(upgrade))
@@ -476,12 +476,12 @@ public class Game : SingletonMonoBehaviour<Game>
 
     public GameObject FindBuildingPrefab(string buildingType)
     {
-        return prefabs[ResourceList<BuildingType, BuildingTypes>.ByName(buildingType).SceneName];
+        return prefabs[BuildingTypes.ByName(buildingType).SceneName];
     }
 
     public GameObject FindDinoPrefab(string dinoName)
     {
-        return prefabs[ResourceList<Dino, Dinos>.ByName(dinoName).SceneName];
+        return prefabs[Dinos.ByName(dinoName).SceneName];
     }
 
     public Sprite GetCurrencySprite(IncrementalCurrency currency)

@@ -14,7 +14,7 @@ public class GenericState : IKeyBasedSerializable {
 
 	public GenericResource Resource {
 		get {
-			return ResourceList<GenericResource, GenericResources>.ByName(Name);
+			return GenericResources.ByName(Name);
 		}
 	}
 

@@ -40,7 +40,7 @@ public class Housing : MonoBehaviour
 		{
 			// Only the first housing whose next age is locked stays active. With ages 0 and 1
 			// unlocked and age 2 locked, only index 1 shows.
-			bool nextAgeLocked = i + 1 >= ResourceList<Age, Ages>.List.Length || !Game.Instance.Incremental.AgeUnlocked(ResourceList<Age, Ages>.List[i + 1]);
+			bool nextAgeLocked = i + 1 >= Ages.List.Length || !Game.Instance.Incremental.AgeUnlocked(Ages.List[i + 1]);
 			AgeHousing[i].SetActive(!previousNextAgeLocked && nextAgeLocked);
 			previousNextAgeLocked = nextAgeLocked;
 		}
@@ -49,7 +49,7 @@ public class Housing : MonoBehaviour
 	public GameObject GetHousing(Age age)
 	{
 		// Returns null when the age is absent or has no housing entry.
-		int ageIndex = System.Array.IndexOf(ResourceList<Age, Ages>.List, age);
+		int ageIndex = System.Array.IndexOf(Ages.List, age);
 		if (ageIndex >= 0 && ageIndex < AgeHousing.Length)
 		{
 			return AgeHousing[ageIndex];

@@ -62,7 +62,7 @@ public struct IncrementalMultiplierFrozen : IKeyBasedSerializable {
 			if (string.IsNullOrEmpty(displayDescription)) {
 				switch (TargetType) {
 					case IncrementalMultiplierTarget.Workplace:
-						BuildingType building = ResourceList<BuildingType, BuildingTypes>.ByName(TargetName);
+						BuildingType building = BuildingTypes.ByName(TargetName);
 						if (building != null) {
 							displayDescription = I2.Loc.ScriptLocalization.MultiplierWorkplace.Replace("{Value}", Value.ToString()).Replace("{Workplace}", building.DisplayName);
 						}

@@ -188,7 +188,7 @@ public class IncrementalSimulator
           upgradeName = state.Upgrade.Type.ToString();
           if (upgradeName == "Tech")
           {
-            var tech = ResourceList<Tech, Techs>.ByName(state.Upgrade.Name);
+            var tech = Techs.ByName(state.Upgrade.Name);
             upgradeName += ":" + tech.Age;
           }
           upgradeName += ":" + state.Upgrade.Name;
@@ -271,7 +271,7 @@ public class IncrementalSimulator
         incrementalClone.Update(settings.UpgradeTestTime.TotalSeconds, 0);
         result.Result = incrementalClone.CurrencyPerSecond;
         // The first building of a type is bought right away, ahead of any ranking.
-        if ((result.Upgrade.Type == IncrementalUpgradeType.Building) && (incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(result.Upgrade.Name)) == null))
+        if ((result.Upgrade.Type == IncrementalUpgradeType.Building) && (incremental.GetBuildingOfType(BuildingTypes.ByName(result.Upgrade.Name)) == null))
         {
           best = result;
           break;
@@ -299,7 +299,7 @@ public class IncrementalSimulator
 
   public static IEnumerable<IncrementalUpgrade> PossibleUpgrades(IncrementalState incremental)
   {
-    foreach (var buildingType in ResourceList<BuildingType, BuildingTypes>.List)
+    foreach (var buildingType in BuildingTypes.List)
     {
       // Moon buildings need the moon to be available, and Mars buildings need the MarsPortal
       // generic upgrade.
@@ -309,16 +309,16 @@ public class IncrementalSimulator
         continue;
       yield return buildingType.IncrementalUpgrade;
     }
-    foreach (var tech in ResourceList<Tech, Techs>.List)
+    foreach (var tech in Techs.List)
     {
-      if (incremental.AgeUnlocked(ResourceList<Age, Ages>.ByName(tech.Age)) && !incremental.IsTechUnlocked(tech.Name))
+      if (incremental.AgeUnlocked(Ages.ByName(tech.Age)) && !incremental.IsTechUnlocked(tech.Name))
       {
         yield return tech.IncrementalUpgrade;
       }
     }
     // One randomly picked dino is offered on each call, so runs with the same settings can differ.
-    yield return ResourceList<Dino, Dinos>.List[UnityEngine.Random.Range(0, ResourceList<Dino, Dinos>.List.Length)].IncrementalUpgrade;
-    foreach (var genericResource in ResourceList<GenericResource, GenericResources>.List)
+    yield return Dinos.List[UnityEngine.Random.Range(0, Dinos.List.Length)].IncrementalUpgrade;
+    foreach (var genericResource in GenericResources.List)
     {
       if (!ContainsRequirement(incremental, genericResource.RequireType, genericResource.RequireName))
         continue;
@@ -337,7 +337,7 @@ public class IncrementalSimulator
     else if (type == IncrementalUpgradeType.Building)
     {
       // A building not bought yet has no state, and does not meet the requirement.
-      return incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(name))?.ImprovementLevel > 0;
+      return incremental.GetBuildingOfType(BuildingTypes.ByName(name))?.ImprovementLevel > 0;
     }
     else if (type == IncrementalUpgradeType.Generic)
     {
@@ -425,7 +425,7 @@ public class IncrementalSimulator
       var upgradeName = state.Upgrade.Type.ToString();
       if (upgradeName == "Tech")
       {
-        var tech = ResourceList<Tech, Techs>.ByName(state.Upgrade.Name);
+        var tech = Techs.ByName(state.Upgrade.Name);
         upgradeName += ":" + tech.Age;
       }
       upgradeName += ":" + state.Upgrade.Name;

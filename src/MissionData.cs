@@ -83,7 +83,7 @@ public class MissionData
                 }
                 else
                 {
-                    BuildingType building = ResourceList<BuildingType, BuildingTypes>.ByName(buildingType);
+                    BuildingType building = BuildingTypes.ByName(buildingType);
                     return Game.Instance.Incremental.GetBuildingOfType(building).ImprovementLevel >= amount;
                 }
             }
@@ -144,6 +144,6 @@ public class MissionData
         aSource.SetInteger(AMOUNT_KEY, amount);
         // An empty name shows the localized "AnyBuilding" text instead of a building's display
         // name.
-        aSource.SetString(BUILDING_KEY, buildingType == string.Empty ? I2.Loc.ScriptLocalization.Get("AnyBuilding") :  ResourceList<BuildingType, BuildingTypes>.ByName(buildingType).DisplayName);
+        aSource.SetString(BUILDING_KEY, buildingType == string.Empty ? I2.Loc.ScriptLocalization.Get("AnyBuilding") :  BuildingTypes.ByName(buildingType).DisplayName);
     }
 }

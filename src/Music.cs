@@ -26,9 +26,9 @@ public class Music : MonoBehaviour
         int baseSongIndex = 0;
         // Advances while the next age is unlocked and stops at the first locked one or the last
         // track; age 0's song is the fallback.
-        for (;baseSongIndex + 1 < ResourceList<Age, Ages>.List.Length 
+        for (;baseSongIndex + 1 < Ages.List.Length 
                 && baseSongIndex + 1 < BaseMusicByAge.Length; baseSongIndex++) {
-            var age = ResourceList<Age, Ages>.List[baseSongIndex + 1];
+            var age = Ages.List[baseSongIndex + 1];
             if (!Unlocked(age)) {
                 break;
             }

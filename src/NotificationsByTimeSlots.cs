@@ -108,10 +108,10 @@ public class NotificationsByTimeSlots
 
             // Walks building types from the last to the first, so the highest affordable unbuilt
             // type wins the slot. Each type is announced at most once.
-            for(int bi = ResourceList<BuildingType, BuildingTypes>.List.Count() - 1; bi >= 0; bi--) {
+            for(int bi = BuildingTypes.List.Count() - 1; bi >= 0; bi--) {
                 if(thisLoopBuilt)
                     break;
-                BuildingType buildingType = ResourceList<BuildingType, BuildingTypes>.List[bi];
+                BuildingType buildingType = BuildingTypes.List[bi];
                 if(built.Contains(buildingType))
                     continue;
                 IncrementalUpgrade upgrade = buildingType.IncrementalUpgrade;

@@ -74,11 +74,11 @@ public class SecretSettingsPanel : Panel
                 float restorePlayTime = SaveManager.Current.PlayTime;
 
                 // Resource lists are reloaded before the simulation runs.
-                ResourceList<Tech, Techs>.Reload();
-                ResourceList<Dino, Dinos>.Reload();
-                ResourceList<BuildingType, BuildingTypes>.Reload();
-                ResourceList<Age, Ages>.Reload();
-                ResourceList<World, Worlds>.Reload();
+                Techs.Reload();
+                Dinos.Reload();
+                BuildingTypes.Reload();
+                Ages.Reload();
+                Worlds.Reload();
 
                 IncrementalSimulator.Settings simulatorSettings = new IncrementalSimulator.Settings();
                 simulatorSettings.Multiplier = 8;

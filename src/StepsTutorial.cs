@@ -101,7 +101,7 @@ public class StepsTutorial : MonoBehaviour
 
 			// Tops up Taps to exactly the cost of bringing the building to amount. With a cost of
 			// 500 and 120 held it grants 380, and with 600 held it grants nothing.
-			IncrementalAmount totalTaps = BuildingHUDStats.UpgradeCostToLevel(ResourceList<BuildingType, BuildingTypes>.ByName(aStep.buildingName), aStep.amount);
+			IncrementalAmount totalTaps = BuildingHUDStats.UpgradeCostToLevel(BuildingTypes.ByName(aStep.buildingName), aStep.amount);
             var requiredTaps = totalTaps.Amount.Value;
 
             var taps = Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps);
@@ -120,7 +120,7 @@ public class StepsTutorial : MonoBehaviour
 		}
 		else if(aStep.stepType == TutorialStep.StepType.WaitForImprovementLevel || aStep.stepType == TutorialStep.StepType.WaitForImprovementCost)
 		{
-			m_Building = Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType,BuildingTypes>.ByName(aStep.buildingName));
+			m_Building = Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName(aStep.buildingName));
 		}
 		else if(aStep.stepType == TutorialStep.StepType.WaitInput)
 		{
@@ -128,7 +128,7 @@ public class StepsTutorial : MonoBehaviour
 		}
 		else if(aStep.stepType == TutorialStep.StepType.WaitForBuildingCost )
 		{
-			m_Building = Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType,BuildingTypes>.ByName(aStep.buildingName));
+			m_Building = Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName(aStep.buildingName));
 		}
 		
 		// Seconds spent in this step; only WaitTime reads it.
@@ -246,7 +246,7 @@ public class StepsTutorial : MonoBehaviour
 		}
 		else if(step.stepType == TutorialStep.StepType.WaitForBuilding)
 		{
-			Building building = Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(step.buildingName));
+			Building building = Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName(step.buildingName));
 
 			if(building != null)
 			{
@@ -258,7 +258,7 @@ public class StepsTutorial : MonoBehaviour
 			// Lookup is retried each frame until the building exists.
 			if(m_Building == null)
 			{
-				m_Building = Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType,BuildingTypes>.ByName(step.buildingName));
+				m_Building = Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName(step.buildingName));
 			}
 
 			if(m_Building != null && m_Building.ImprovementLevel >= step.amount)
@@ -279,7 +279,7 @@ public class StepsTutorial : MonoBehaviour
 			// it waits until its upgrade can be bought.
 			if(m_Building == null)
 			{
-				if(Game.Instance.Incremental.CanBuy(ResourceList<BuildingType,BuildingTypes>.ByName(step.buildingName).IncrementalUpgrade))
+				if(Game.Instance.Incremental.CanBuy(BuildingTypes.ByName(step.buildingName).IncrementalUpgrade))
 				{
 					Next();
 				}
@@ -291,7 +291,7 @@ public class StepsTutorial : MonoBehaviour
 		}
 		else if(step.stepType == TutorialStep.StepType.WaitForImprovementCost)
 		{
-			var buildingType = ResourceList<BuildingType,BuildingTypes>.ByName(step.buildingName);
+			var buildingType = BuildingTypes.ByName(step.buildingName);
 			if(m_Building == null)
 			{
 				m_Building = Game.Instance.Incremental.GetBuildingOfType(buildingType);

@@ -15,7 +15,7 @@ public class TechState : IKeyBasedSerializable
 			// Re-resolves the cached Tech whenever Name changes, so a deserialized or renamed
 			// state never keeps pointing at the old Tech.
 			if (tech == null || tech.Name != Name) {
-				tech = ResourceList<Tech, Techs>.ByName(Name);
+				tech = Techs.ByName(Name);
 			}
 			return tech;
 		}

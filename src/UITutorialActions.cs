@@ -38,7 +38,7 @@ public class UITutorialActions : MonoBehaviour
 
 	public void LookAtBuilding(string aBuilding)
 	{
-        var building = Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType,BuildingTypes>.ByName(aBuilding));
+        var building = Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName(aBuilding));
 
 		if(building != null)
 		{
@@ -57,7 +57,7 @@ public class UITutorialActions : MonoBehaviour
         // again.
         if (m_FarmStats == null)
         {
-            m_FarmStats = Gui.Views.BuildingStats.GetBuildingHud(Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName("Workplace1")));
+            m_FarmStats = Gui.Views.BuildingStats.GetBuildingHud(Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName("Workplace1")));
         }
 
         if (m_FarmStats != null)
@@ -77,7 +77,7 @@ public class UITutorialActions : MonoBehaviour
 
     public void PlayCostHighlightTimeline(string aBuilding)
     {
-        var building = Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType,BuildingTypes>.ByName(aBuilding));
+        var building = Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName(aBuilding));
 
         if (building != null)
         {
@@ -89,7 +89,7 @@ public class UITutorialActions : MonoBehaviour
 
     public void StopCostHighlightTimeline(string aBuilding)
     {
-        var building = Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(aBuilding));
+        var building = Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName(aBuilding));
 
         if (building != null)
         {
@@ -106,7 +106,7 @@ public class UITutorialActions : MonoBehaviour
 
     public void PlayRateHighlightTimeline(string aBuilding)
     {
-        var building = Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(aBuilding));
+        var building = Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName(aBuilding));
 
         if (building != null)
         {
@@ -118,7 +118,7 @@ public class UITutorialActions : MonoBehaviour
 
     public void StopRateHighlightTimeline(string aBuilding)
     {
-        var building = Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(aBuilding));
+        var building = Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName(aBuilding));
 
         if (building != null)
         {

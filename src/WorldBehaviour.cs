@@ -21,7 +21,7 @@ public class WorldBehaviour : MonoBehaviour
 
     public World World
     {
-        get { return ResourceList<World, Worlds>.ByName(WorldName); }
+        get { return Worlds.ByName(WorldName); }
     }
 
     void Awake()
