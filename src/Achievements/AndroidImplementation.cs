@@ -17,7 +17,7 @@ namespace Achievements
             
             foreach (KeyValuePair<AchievementType, bool> entry in achieved)
             {
-                if (entry.Value == true && AndroidAchievements.achievementIds.ContainsKey(entry.Key))
+                if (entry.Value && AndroidAchievements.achievementIds.ContainsKey(entry.Key))
                 {
                     // Progress 100 marks the achievement as fully complete. Achievements without a
                     // mapped id are skipped.
